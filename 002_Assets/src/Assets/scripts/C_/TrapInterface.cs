@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+[AddComponentMenu ("Scripts/Trap Scripts/Trap Interface")]
+public class TrapInterface : MonoBehaviour
+{
+	public TrapInterface() {}
+}

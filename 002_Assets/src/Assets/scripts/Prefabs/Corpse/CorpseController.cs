@@ -1,0 +1,230 @@
+using UnityEngine;
+
+[System.Serializable]
+[AddComponentMenu("Scripts/Character Scripts/Corpse Controller")]
+public class CorpseController : Controller
+{
+	// INSPECTOR vars
+	public Rigidbody[] freezableBodies;
+	public Transform impaleEffect;
+	public float impaleDesiredHeight = 1.5f;
+	public float impaleSpeed = 0.3f;
+	public int timeToSleep = 15;
+	
+	// FLAGS
+	[System.NonSerialized] public bool isFlammable = true;
+	
+	// PRIVATE vars
+	private Transform grabPoint;
+	private bool beingBurned;
+	private bool attached = false;
+	private Rigidbody attachedTo;
+	
+	private Vector3 attachedToLastPosition = new Vector3(0, 0, 0);
+	private Vector3 attachedToRelativePosition = new Vector3(0, 0, 0);
+	private float attachedToImpaleZVelocity = 0;
+	private float impaleTime = 0;
+	
+	// private cache
+	private Rigidbody rb;
+	private Collider bodyCollider;
+	private RigidbodyConstraints standardConstraints;
+	private Transform t;
+	
+	private float timeAwake;
+
+	[System.NonSerialized] public Component[] rigidBodies;
+
+	public override void Awake ()
+	{
+		rb = rigidbody;
+		t = transform;
+
+		grabPoint = t.Find("ClingPoint");
+
+		Transform BodyCollider = t.Find ("BodyCollider");
+		
+		if(BodyCollider){
+			bodyCollider = BodyCollider.collider;
+		}
+
+		rigidBodies = GetComponentsInChildren (typeof(Rigidbody));
+	
+		standardConstraints = rb.constraints;
+	}
+	
+	public override void FixedUpdate ()
+	{
+		#region TimeToSleep
+		if (!rb.IsSleeping ()) {
+			timeAwake += Time.fixedDeltaTime;
+			if (timeAwake >= timeToSleep)
+				SendLimbsToSleep ();
+		} else if (timeAwake < timeToSleep && timeAwake != 0) {
+			// If the body is asleep but the timer has not been reset then reset the timer
+			SendLimbsToSleep ();
+		}
+		#endregion
+
+		// follow the body I am attached to
+		if (attachedTo && !rigidbody.isKinematic) {
+			rigidbody.velocity = (attachedTo.position - attachedToLastPosition) / Time.deltaTime;
+			attachedToLastPosition = attachedTo.position;
+		}
+		
+		// move my limbs into the impale position relative to the body I am attached to
+		if (attachedTo && impaleTime < impaleSpeed * 2) {
+			// prime the rigidbodies
+			foreach (Rigidbody body in freezableBodies) {
+				Component[] joints = body.GetComponents(typeof(HingeJoint));
+				for (int i = 0; i < joints.Length; i++)
+					((HingeJoint)joints [i]).connectedBody = null;
+				
+				Vector3 pos = attachedTo.transform.InverseTransformPoint (body.transform.position);
+				Vector3 desired = attachedToRelativePosition;
+				desired.z = impaleDesiredHeight;
+				
+				// apply impale position
+				pos.x = desired.x;
+				pos.y = desired.y;
+				pos.z = Mathf.SmoothDamp (pos.z, desired.z, ref attachedToImpaleZVelocity, impaleSpeed);
+				body.transform.position = attachedTo.transform.TransformPoint (pos);
+				
+				// reset the rigidbodies
+				for (int i = 0; i < joints.Length; i++)
+					((HingeJoint)joints [i]).connectedBody = attachedTo;
+			}
+			
+			impaleTime += Time.deltaTime;
+		}
+	}
+	
+	public override void SendLimbsToSleep ()
+	{
+		// reset the times to sleep
+		timeAwake = 0;
+		
+		// make the limbs rigidbodies fall asleep
+		foreach (Rigidbody rb in freezableBodies) {
+			rb.Sleep (); 
+		}
+	}
+	
+	public override void OnCollisionStay (Collision hit)
+	{
+		var other = hit.transform;
+
+		if (hit.collider.name == "Bip001 L Foot" || hit.collider.name == "Bip001 R Foot") {
+			var parent = Util.GetParent(other.gameObject);
+			if(parent != null)
+				other = parent.transform;
+		}
+
+		// if we are being collided by a moving Knight, push down
+		if (Util.IsKnight(other))
+		{
+			KnightController knight = (KnightController) other.gameObject.GetComponent(typeof(KnightController));
+
+			if(knight.IsMoving()){
+				// keep this thing stuck on the ground while the Knight is moving around
+				rb.AddForce(Vector3.down * 1000);
+			}
+		}
+	}
+	
+	public override void FreezeBody()
+	{
+		foreach (Rigidbody bodyPart in rigidBodies)
+			bodyPart.isKinematic = true;
+	}
+
+	public override void Freeze()
+	{
+		foreach (Rigidbody bodyPart in rigidBodies) {
+			bodyPart.velocity = Vector3.zero;
+			bodyPart.angularVelocity = Vector3.zero;
+		}
+
+		FreezeBody ();
+	}
+
+	public override void AttachBody(Transform obj){
+		AttachBody (obj, true);
+	}
+	
+	public override void AttachBody (Transform obj, bool showEffect)
+	{
+		if (attachedTo)
+			return;
+		
+		attachedTo = obj.rigidbody;
+		attachedToRelativePosition = obj.InverseTransformPoint (t.position);
+		attachedToImpaleZVelocity = 0;
+		impaleTime = 0;
+
+		HingeJoint joint = null;
+		
+		foreach (Rigidbody rb in freezableBodies) {
+			// hinge joint to attach me to the tree in X
+			joint = (HingeJoint)rb.gameObject.AddComponent (typeof(HingeJoint));
+			JointLimits limits = joint.limits;
+			limits.min = 0;
+			limits.max = 0.001f;
+			joint.limits = limits;
+			((Joint)joint).axis = new Vector3 (0, 0, 1);
+			((Joint)joint).connectedBody = obj.rigidbody;
+
+			// hinge joint to attach me to the tree in Y
+			joint = (HingeJoint)rb.gameObject.AddComponent (typeof(HingeJoint));
+			limits = joint.limits;
+			limits.min = 0;
+			limits.max = 0.001f;
+			joint.limits = limits;
+			((Joint)joint).axis = new Vector3 (0, 1, 0);
+			((Joint)joint).connectedBody = obj.rigidbody;
+		}
+		
+		if (impaleEffect)
+			if (showEffect)
+				Instantiate (impaleEffect, obj.position, Quaternion.identity);
+		
+		if (showEffect)
+			t.audio.PlayOneShot (SoundUtilities.GetTrap ("Impale"));
+		
+		RetractableSpike spike = (RetractableSpike)obj.GetComponent (typeof(RetractableSpike));
+		if (spike)
+			spike.RegisterAttachedObject(t);
+	}
+	
+	public override void Detach ()
+	{
+		attachedTo = null;
+		
+		foreach (Rigidbody rb in freezableBodies) {
+			Component[] joints = rb.GetComponents(typeof(HingeJoint));
+			for (int i = 0; i < joints.Length; i++)
+				Destroy (joints [i]);
+		}
+	}
+	
+	public override void KillWithEffect (GameObject effect)
+	{
+		GameObject death = (GameObject)Instantiate (effect, t.position, t.rotation);
+		t.parent = death.transform;
+	}
+	
+	public override void DisableGrabPoint ()
+	{
+		grabPoint.gameObject.SetActive (false);
+	}
+
+	public override void RemoveBody ()
+	{
+		Destroy (gameObject);
+	}
+
+	public override Rigidbody GetAttachedTo ()
+	{
+		return attachedTo;
+	}
+}

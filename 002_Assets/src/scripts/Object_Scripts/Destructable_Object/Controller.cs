@@ -1,0 +1,15 @@
+using UnityEngine;
+
+using UnityScript.Lang;
+
+public class DestructableObject : MonoBehaviour {
+	public  bool  destroyObject =  true;
+	public  float  fadeTime =  1.0f;
+	
+	public virtual void  Burn (){
+		if (((GameObject)gameObject).rigidbody)
+			((GameObject)gameObject).rigidbody.isKinematic = false;
+		if (destroyObject) 
+			UnityEngine.Object.Destroy(((GameObject)gameObject), fadeTime);
+	}
+}
