@@ -50,58 +50,58 @@ public class CameraBounds : Controller
 	
 
 	/** A getter function to return the camera bounds rectangle. */
-	public override Rect GetBounds()
+	public virtual Rect GetBounds()
 	{
 		return new Rect(this.bounds);	
 	}
 
 	/** A setter function to set the bounds variable.
 		@param newRect A new rectangle to put as the attribute. */
-	public override void SetBounds(Rect newRect)
+	public virtual void SetBounds(Rect newRect)
 	{
 		bounds = new Rect(newRect);	
 	}
 
 	/** A getter function to return the gradual change boolean. */
-	public override bool GetGradualChange()
+	public virtual bool GetGradualChange()
 	{
 		return gradualChange;	
 	}
 
 	/** A setter function to set the gradual change boolean.
 		@param input A new boolean value to insert. */
-	public override void SetGradualChange(bool input)
+	public virtual void SetGradualChange(bool input)
 	{
 		gradualChange = input;	
 	}
 
 	/** A getter function to return the end camera attributes object. */
-	public override CameraAttributes GetEndCameraAttributes()
+	public virtual CameraAttributes GetEndCameraAttributes()
 	{
 		return endAttributes;	
 	}
 
 	/** A setter function to set the end camera attributes.
 		@param input A new camera attributes object to put in the end attributes object. */
-	public override void SetEndCameraAttributes(CameraAttributes input)
+	public virtual void SetEndCameraAttributes(CameraAttributes input)
 	{
 		endAttributes = input;	
 	}
 
 	/** A getter function to return the camera bounds' change direction. */
-	public override Direction GetChangeDirection()
+	public virtual Direction GetChangeDirection()
 	{
 		return changeDir;
 	}
 
 	/** A setter function to set the change direction. */
-	public override void SetChangeDirection(Direction input)
+	public virtual void SetChangeDirection(Direction input)
 	{
 		changeDir = input;	
 	}
 
 	/** Initialize the camera script. */
-	public override void Start ()
+	public virtual void Start ()
 	{
 		cameraScript = (CameraScrolling)Camera.mainCamera.GetComponent(typeof(CameraScrolling));
 	}
@@ -109,7 +109,7 @@ public class CameraBounds : Controller
 	/** If the main character collides with the camera bounds
 		object then set the camera bounds to the camera script.
 		@param hit The main character's collider. */
-	public override void OnTriggerEnter(Collider hit)
+	public virtual void OnTriggerEnter(Collider hit)
 	{
 		if(!Util.IsKnight(hit))
 			return;
@@ -127,7 +127,7 @@ public class CameraBounds : Controller
 		then reset the bounds so can be changed by other
 		collisions.
 		@param hit The main character's collider. */
-	public override void OnTriggerExit(Collider hit)
+	public virtual void OnTriggerExit(Collider hit)
 	{
 		if(!Util.IsKnight(hit))
 			return;
@@ -138,7 +138,7 @@ public class CameraBounds : Controller
 		cameraScript.ResetAttributes();
 	}
 	
-	public override void OnTriggerStay(Collider hit)
+	public virtual void OnTriggerStay(Collider hit)
 	{
 		if(!Util.IsKnight(hit))
 			return;
@@ -149,7 +149,7 @@ public class CameraBounds : Controller
 		cameraScript.SetAttributes( lerpedAttr );
 	}
 
-	public override float GetPassThroughPercentage(Vector3 position)
+	public virtual float GetPassThroughPercentage(Vector3 position)
 	{
 		int dirIndex = 0;
 		if(changeDir == Direction.Vertical)
@@ -161,7 +161,7 @@ public class CameraBounds : Controller
 	}
 
 	/** If there's input from the player, activate the collider. */
-	public override void InputOn()
+	public virtual void InputOn()
 	{
 		collider.enabled = !startEnabled;
 		if(!collider.enabled)//Reset bounds when deactivating collider
@@ -174,7 +174,7 @@ public class CameraBounds : Controller
 
 	/** If there's input from the player, deactivate the
 		collider. */
-	public override void InputOff()
+	public virtual void InputOff()
 	{
 		collider.enabled = startEnabled;
 		if(!collider.enabled)//Reset bounds when deactivating collider
@@ -186,7 +186,7 @@ public class CameraBounds : Controller
 	}
 
 	/** Draw the camera bounds in the Scene view as a gizmo. */
-	public override void OnDrawGizmosSelected()
+	public virtual void OnDrawGizmosSelected()
 	{
 		if(bounds != null)
 		{

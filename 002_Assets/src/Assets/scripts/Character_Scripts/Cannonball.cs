@@ -82,7 +82,7 @@ public class Cannonball : Controller
 		hasHit = true;
 	}
 	
-	public override void Ricochet (Collision hit)
+	public virtual void Ricochet (Collision hit)
 	{
 		direction = Vector3.Reflect (direction, hit.contacts [0].normal);
 		direction.z = 0;
@@ -93,7 +93,7 @@ public class Cannonball : Controller
 		ricochet = false;
 	}
 	
-	public override IEnumerator DisintegrateCannonball (float destroyTime)
+	public virtual IEnumerator DisintegrateCannonball (float destroyTime)
 	{
 		yield return new WaitForSeconds (destroyTime);
 		
@@ -102,7 +102,7 @@ public class Cannonball : Controller
 		Destroy (t.gameObject);
 	}
 
-	public override void UnparentChildren()
+	public virtual void UnparentChildren()
 	{
 		// Detach stuck children without deleting them through this
 		foreach (Transform child in t) {
@@ -116,28 +116,28 @@ public class Cannonball : Controller
 	}
 	
 	// Setters from the launcher
-	public override void SetDirection (Vector3 dir)
+	public virtual void SetDirection (Vector3 dir)
 	{
 		direction = dir;
 	}
 
-	public override void SetSpeed (float s)
+	public virtual void SetSpeed (float s)
 	{
 		speed = s;
 	}
 	
-	public override void SetFired (bool f)
+	public virtual void SetFired (bool f)
 	{
 		fired = f;
 	}
 	
-	public override void SetKnightDeaths (KnightDeaths kd)
+	public virtual void SetKnightDeaths (KnightDeaths kd)
 	{
 		knightDeaths = kd;
 	}
 	
 	// Destroy the cannonball
-	public override void KillWithEffect (GameObject effect)
+	public virtual void KillWithEffect (GameObject effect)
 	{
 		// Destroy with an effect on the position
 		GameObject newEffect = (GameObject)Instantiate (effect, t.position, Quaternion.identity);
@@ -149,7 +149,7 @@ public class Cannonball : Controller
 	}
 	
 	// Attach a found corpse body to disintegrate
-	public override void AttachBody (Transform obj)
+	public virtual void AttachBody (Transform obj)
 	{
 		// Find the first corpse controller
 		CorpseController corpseController = null;

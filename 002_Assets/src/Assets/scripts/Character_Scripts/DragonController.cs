@@ -30,9 +30,11 @@ public partial class DragonController : Controller
         public float delay;
         public Transform[] outputs;
     }
+	[SerializeField]
+	StageSettings[] stageSettings;
 
 	
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 		dragon = transform;			//cache return transform
 		animator = GetComponent (typeof(DragonAnimation)) as DragonAnimation;
@@ -41,7 +43,7 @@ public partial class DragonController : Controller
 		knight = GameObject.Find("KnightBase").transform;
 	}
 	//coroutine to keep firing every two seconds
-	public override IEnumerator KeepShooting ()
+	public virtual IEnumerator KeepShooting ()
 	{
 		yield return new WaitForSeconds(Random.Range(0.9f,1.5f));
 		KnightController knightScript = knight.GetComponent(typeof(KnightController)) as KnightController; 
@@ -58,7 +60,7 @@ public partial class DragonController : Controller
 	}
 	
 	//creates the fireball and assigns a target to launch towards
-	public override IEnumerator BreatheFireball ()
+	public virtual IEnumerator BreatheFireball ()
 	{
 		Transform target = GetNextTarget();
 		if (target)
@@ -75,7 +77,7 @@ public partial class DragonController : Controller
 	}
 
 	//returns the next target needing to be shot at. Either the knight, or valid villager targets.
-	public override Transform GetNextTarget ()
+	public virtual Transform GetNextTarget ()
 	{
 
 		if (Vector3.Distance(head.position, knight.position) < 15)
@@ -111,19 +113,19 @@ public partial class DragonController : Controller
 		return target;
 	}
 	
-	public override void Landed ()
+	public virtual void Landed ()
 	{
 		moving = false;
 		StartCoroutine(KeepShooting());
 	}
 	
-	public override void TakeoffFinished ()
+	public virtual void TakeoffFinished ()
 	{
 		knight.SendMessage("AllowRespawn");
 	}
 
 	//checks if the knight has entered the clouds and triggers the eating action 
-	public override IEnumerator OnTriggerEnter (Collider hit)
+	public virtual IEnumerator OnTriggerEnter (Collider hit)
 	{		
 		if (moving || eating)
 			yield break;
@@ -136,7 +138,7 @@ public partial class DragonController : Controller
 	}
 
 	//autonomous eating of any valid object and executes peopleeating code
-	public override IEnumerator EatObject (Transform target)
+	public virtual IEnumerator EatObject (Transform target)
 	{
 		if (eating)
 			yield break;
@@ -158,7 +160,7 @@ public partial class DragonController : Controller
 	}
 
 	//triggers an increment in the stage and starts the flight animation
-	public override IEnumerator Fly ()
+	public virtual IEnumerator Fly ()
 	{
 		StartCoroutine(TriggerStageOutputs(stage));
 		stage ++;
@@ -167,7 +169,7 @@ public partial class DragonController : Controller
 	}
 
 	//in charge of events that will take place during each stage of the fly cycle.
-	public override IEnumerator TriggerStageOutputs(int currentStage)
+	public virtual IEnumerator TriggerStageOutputs(int currentStage)
 	{
 
 		for (; currentStage < stageSettings.Length; currentStage++)
@@ -199,12 +201,12 @@ public partial class DragonController : Controller
 		}
 	}
 	
-	public override void WeightedDown ()
+	public virtual void WeightedDown ()
 	{
 		StartCoroutine (Fly ());
 	}
 	
-	public override void Main ()
+	public virtual void Main ()
 	{
 	}
 

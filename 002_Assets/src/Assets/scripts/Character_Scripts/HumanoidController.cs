@@ -74,7 +74,7 @@ public class HumanoidController : Controller
 	}
 	
 	// Use this for initialization when the level begins
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 		
 		knightTransform = transform;			//cache return transform
@@ -97,28 +97,28 @@ public class HumanoidController : Controller
 	KnightFootStep[] footSteps;
 	
 	
-	public override void Spawn()
+	public virtual void Spawn()
 	{
 	}
 	
-	public override void UnGrab()
+	public virtual void UnGrab()
 	{
 	}
 	
 	//Used by replay code
-	public override KnightComponents GetKnightParts()
+	public virtual KnightComponents GetKnightParts()
 	{
 		return knightParts;
 	}
 	
-	public override void SetKnightParts(KnightComponents input)
+	public virtual void SetKnightParts(KnightComponents input)
 	{
 		getNextModel = false;
 		knightParts = input;
 		KnightSwapping.GetNextKnight(this.transform, knightParts);
 	}
 	
-	public override void SwapKnights ()
+	public virtual void SwapKnights ()
 	{
 		if (getNextModel)
 		{
@@ -129,7 +129,7 @@ public class HumanoidController : Controller
 			getNextModel = true;
 	}
 	
-	public override IEnumerator ShowSpeechBubble (Material mat) 
+	public virtual IEnumerator ShowSpeechBubble (Material mat) 
 	{
 		if (speechBubbleVisible)
 			yield break;
@@ -144,17 +144,17 @@ public class HumanoidController : Controller
 		speechBubbleVisible = false;
 	}
 	
-	public override void SetDeathState (bool val)
+	public virtual void SetDeathState (bool val)
 	{
 	
 	}
 	
-	public override void SetControllable (bool controllable)
+	public virtual void SetControllable (bool controllable)
 	{
 		canControl = controllable;
 	}
 	
-	public override void TurnOnFootSteps ()
+	public virtual void TurnOnFootSteps ()
 	{
 		foreach (KnightFootStep footStep in footSteps)
 		{
@@ -163,7 +163,7 @@ public class HumanoidController : Controller
 	}
 	
  	
-	public override void TurnOffFootSteps ()
+	public virtual void TurnOffFootSteps ()
 	{
 		foreach (KnightFootStep footStep in footSteps)
 		{

@@ -32,11 +32,11 @@ public class ConveyorController : Controller, ITrap{
 	private  Vector3  right;
 	private  float  circlePercentage;
 	private  float  lengthPercentage;
-	public override void  Reset (){
+	public virtual void  Reset (){
 		if (!dummyPrefab)
 			dummyPrefab = GameObject.FindWithTag("ConveyorDummy").transform;
 	}
-	public override void  Start (){
+	public virtual void  Start (){
 		straightLength = Vector3.Distance(pointA, pointB);
 		totalPerimeter = radius * 2 * Mathf.PI + straightLength * 2;
 		circleHalfArc = (radius * Mathf.PI);
@@ -52,7 +52,7 @@ public class ConveyorController : Controller, ITrap{
 		InstantiateObjects();
 		running = startRunning;
 	}
-	public override void  SplitPrefabAndExistingObjects (){
+	public virtual void  SplitPrefabAndExistingObjects (){
 		existingObjectList = new Array();
 		prefabObjectList = new Array();
 		Component[] sceneTransforms = GetComponentsInChildren(typeof(Transform));
@@ -71,7 +71,7 @@ public class ConveyorController : Controller, ITrap{
 				prefabObjectList.Push(((ConveyorController.ConveyorAttachInfo)conveyorObjectsList[objecti]));
 		}
 	}
-	public override float  GetPatternLength (){
+	public virtual float  GetPatternLength (){
 		float patternSize = 0;
 		Vector3 boundingSize = ((GameObject)dummyPrefab.gameObject).renderer.bounds.size;
 		foreach (ConveyorController.ConveyorAttachInfo pre in prefabObjectList){
@@ -82,7 +82,7 @@ public class ConveyorController : Controller, ITrap{
 		}
 		return patternSize;
 	}
-	public override void  PopulateInternalAttachLists (float patternLength){
+	public virtual void  PopulateInternalAttachLists (float patternLength){
 		Array list = new Array();
 		for (float offset = 0; offset < totalPerimeter; offset+=patternLength){
 			foreach (ConveyorController.ConveyorAttachInfo pre in prefabObjectList)
@@ -98,7 +98,7 @@ public class ConveyorController : Controller, ITrap{
 		prefabObjects = (ConveyorController.ConveyorAttachInfo[])list.ToBuiltin(typeof(ConveyorController.ConveyorAttachInfo));
 		existingObjects = (ConveyorController.ConveyorAttachInfo[])existingObjectList.ToBuiltin(typeof(ConveyorController.ConveyorAttachInfo));
 	}
-	public override void  InstantiateObjects (){
+	public virtual void  InstantiateObjects (){
 		int itemCount = 0;
 		for (int objecti=0, objecti_max=prefabObjects.Length; objecti<objecti_max; objecti++){
 			CreateAttachedObjectsFromPrefabs(prefabObjects[objecti], itemCount);
@@ -112,7 +112,7 @@ public class ConveyorController : Controller, ITrap{
 		}
 		AttachExistingObjects();
 	}
-	public override void  CreateAttachedObjectsFromPrefabs (ConveyorController.ConveyorAttachInfo prefab, int itemCount){
+	public virtual void  CreateAttachedObjectsFromPrefabs (ConveyorController.ConveyorAttachInfo prefab, int itemCount){
 		prefab.dummy = (Transform)GameObject.Instantiate(dummyPrefab, Vector3.zero, Quaternion.identity);
 		((GameObject)prefab.dummy.gameObject).transform.parent = ((GameObject)gameObject).transform;
 		Quaternion rot = Quaternion.identity;
@@ -125,12 +125,12 @@ public class ConveyorController : Controller, ITrap{
 		}
 		prefab.cycleOffset = (1f/prefabObjects.Length)*itemCount;
 	}
-	public override void  CreateConnector (ConveyorController.ConveyorAttachInfo currentEntry, ConveyorController.ConveyorAttachInfo lastEntry){
+	public virtual void  CreateConnector (ConveyorController.ConveyorAttachInfo currentEntry, ConveyorController.ConveyorAttachInfo lastEntry){
 		Transform newObj = (Transform)GameObject.Instantiate(connectorPrefab, new Vector3(0,0,0), Quaternion.identity);
 		((GameObject)newObj.gameObject).transform.parent = ((GameObject)currentEntry.dummy.gameObject).transform;
 		newObj.SendMessage("SetTarget",lastEntry.dummy);
 	}
-	public override void  AttachExistingObjects (){
+	public virtual void  AttachExistingObjects (){
 		for (int objecti=0, objecti_max=existingObjects.Length; objecti<objecti_max; objecti++){
 			ConveyorController.ConveyorAttachInfo prevPrefab = null;
 			for (int prefabi=0, prefabi_max=prefabObjects.Length; prefabi<prefabi_max; prefabi++){
@@ -150,21 +150,21 @@ public class ConveyorController : Controller, ITrap{
 		}
 		return ;
 	}
-	public override void  AttachObject (ConveyorController.ConveyorAttachInfo existingObj, ConveyorController.ConveyorAttachInfo conveyorPart){
+	public virtual void  AttachObject (ConveyorController.ConveyorAttachInfo existingObj, ConveyorController.ConveyorAttachInfo conveyorPart){
 		Quaternion rot = Quaternion.identity;
 		rot.eulerAngles = existingObj.rotation;
 		((GameObject)existingObj.@object.gameObject).transform.position = ((GameObject)conveyorPart.dummy.gameObject).transform.position;
 		((GameObject)existingObj.@object.gameObject).transform.rotation = rot;
 		((GameObject)existingObj.@object.gameObject).transform.parent = ((GameObject)conveyorPart.dummy.gameObject).transform;
 	}
-	public override void  DestroyExistingObjects (){
+	public virtual void  DestroyExistingObjects (){
 		for (int prefabi=0, prefabi_max=prefabObjects.Length; prefabi<prefabi_max; prefabi++){
 			UnityEngine.Object.Destroy(((GameObject)prefabObjects[prefabi].@object.gameObject));
 			UnityEngine.Object.Destroy(((GameObject)prefabObjects[prefabi].dummy.gameObject));
 		}
 		prefabObjects = new ConveyorController.ConveyorAttachInfo[0];
 	}
-	public override void  FixedUpdate (){
+	public virtual void  FixedUpdate (){
 		//reset variables in case of editor reevaluation
 		right = (pointA - pointB).normalized;
 		up = Vector3.Cross(right, Vector3.forward);
@@ -216,13 +216,13 @@ public class ConveyorController : Controller, ITrap{
 		}
 		MoveConveyorObjects(entry, position, rotation);
 	}
-	public override Vector3  GetStraightLengthPosition (float offset){
+	public virtual Vector3  GetStraightLengthPosition (float offset){
 		return right * offset * straightLength + up * radius;
 	}
-	public override Vector3  GetCircularPosition (float angle, int sign){
+	public virtual Vector3  GetCircularPosition (float angle, int sign){
 		return sign * right*.5f*straightLength + (up*radius*Mathf.Cos(angle) + right*radius*Mathf.Sin(angle));
 	}
-	public override void  MoveConveyorObjects (ConveyorController.ConveyorAttachInfo entry, Vector3 position, float angle){
+	public virtual void  MoveConveyorObjects (ConveyorController.ConveyorAttachInfo entry, Vector3 position, float angle){
 		entry.dummy.rigidbody.MovePosition(((GameObject)gameObject).transform.TransformPoint(position));
 		if (!rotateChildren)
 			angle = 0;
@@ -240,39 +240,39 @@ public class ConveyorController : Controller, ITrap{
 		public  Transform dummy;
 		public  bool isPrefab =  true;
 	}
-	public override void  InputOn (){
+	public virtual void  InputOn (){
 		running = !startRunning;
 	}
-	public override void  InputOff (){
+	public virtual void  InputOff (){
 		running = startRunning;
 	}
-	public override Vector3 GetPointA ()
+	public virtual Vector3 GetPointA ()
 	{
 		return pointA;
 	}
-	public override void SetPointA (Vector3 input)
+	public virtual void SetPointA (Vector3 input)
 	{
 		pointA = input;
 	}
-	public override Vector3 GetPointB ()
+	public virtual Vector3 GetPointB ()
 	{
 		return pointB;
 	}
-	public override void SetPointB (Vector3 input)
+	public virtual void SetPointB (Vector3 input)
 	{
 		pointB = input;
 		
 	}
-	public override float GetRadius ()
+	public virtual float GetRadius ()
 	{
 		return radius;
 	}
-	public override void SetRadius (float input)
+	public virtual void SetRadius (float input)
 	{
 		radius = input;
 		
 	}
-	public override void OnDrawGizmos(){
+	public virtual void OnDrawGizmos(){
 		Gizmos.DrawIcon(transform.position, "Skull And Crossbones Icon.tif");
 		Gizmos.color = new Color(1,0,0,1);
 		Vector3 dir = Vector3.zero;

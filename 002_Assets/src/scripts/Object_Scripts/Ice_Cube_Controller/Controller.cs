@@ -8,7 +8,7 @@ public class IceCubeController : Controller {
 	 
 	private  bool  canMove =  true;
 	 
-	public override void  Start (){
+	public virtual void  Start (){
 		t = transform;
 	}
 
@@ -31,7 +31,7 @@ public class IceCubeController : Controller {
 		canMove = true;
 	}
 	 
-	public override bool CanMove (){
+	public virtual bool CanMove (){
 		return canMove;
 	}
 	 

@@ -35,7 +35,7 @@ public class CorpseController : Controller
 
 	[System.NonSerialized] public Component[] rigidBodies;
 
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 		rb = rigidbody;
 		t = transform;
@@ -53,7 +53,7 @@ public class CorpseController : Controller
 		standardConstraints = rb.constraints;
 	}
 	
-	public override void FixedUpdate ()
+	public virtual void FixedUpdate ()
 	{
 		#region TimeToSleep
 		if (!rb.IsSleeping ()) {
@@ -99,7 +99,7 @@ public class CorpseController : Controller
 		}
 	}
 	
-	public override void SendLimbsToSleep ()
+	public virtual void SendLimbsToSleep ()
 	{
 		// reset the times to sleep
 		timeAwake = 0;
@@ -110,7 +110,7 @@ public class CorpseController : Controller
 		}
 	}
 	
-	public override void OnCollisionStay (Collision hit)
+	public virtual void OnCollisionStay (Collision hit)
 	{
 		var other = hit.transform;
 
@@ -132,13 +132,13 @@ public class CorpseController : Controller
 		}
 	}
 	
-	public override void FreezeBody()
+	public virtual void FreezeBody()
 	{
 		foreach (Rigidbody bodyPart in rigidBodies)
 			bodyPart.isKinematic = true;
 	}
 
-	public override void Freeze()
+	public virtual void Freeze()
 	{
 		foreach (Rigidbody bodyPart in rigidBodies) {
 			bodyPart.velocity = Vector3.zero;
@@ -148,11 +148,11 @@ public class CorpseController : Controller
 		FreezeBody ();
 	}
 
-	public override void AttachBody(Transform obj){
+	public virtual void AttachBody(Transform obj){
 		AttachBody (obj, true);
 	}
 	
-	public override void AttachBody (Transform obj, bool showEffect)
+	public virtual void AttachBody (Transform obj, bool showEffect)
 	{
 		if (attachedTo)
 			return;
@@ -196,7 +196,7 @@ public class CorpseController : Controller
 			spike.RegisterAttachedObject(t);
 	}
 	
-	public override void Detach ()
+	public virtual void Detach ()
 	{
 		attachedTo = null;
 		
@@ -207,23 +207,23 @@ public class CorpseController : Controller
 		}
 	}
 	
-	public override void KillWithEffect (GameObject effect)
+	public virtual void KillWithEffect (GameObject effect)
 	{
 		GameObject death = (GameObject)Instantiate (effect, t.position, t.rotation);
 		t.parent = death.transform;
 	}
 	
-	public override void DisableGrabPoint ()
+	public virtual void DisableGrabPoint ()
 	{
 		grabPoint.gameObject.SetActive (false);
 	}
 
-	public override void RemoveBody ()
+	public virtual void RemoveBody ()
 	{
 		Destroy (gameObject);
 	}
 
-	public override Rigidbody GetAttachedTo ()
+	public virtual Rigidbody GetAttachedTo ()
 	{
 		return attachedTo;
 	}

@@ -131,19 +131,19 @@ public class KnightController : HumanoidController {
 		
 	}
 
-	public override void Start() {
+	public virtual void Start() {
 		deathFunctions.DeathVarsSwitch(false);
 		sound = SoundUtilities.GetInstance();
 	}
 	
-	public override void OnLevelWasLoaded() {
+	public virtual void OnLevelWasLoaded() {
 
 		MainController.SetKnightFromPrevious(this); // Make sure the previous knight's not still being affected.
 		
 	}
 	
 	// Necessary for death behavior interchangability
-	public override void CameraFocused() {
+	public virtual void CameraFocused() {
 		if (!deathFunctions.GetRespawnAllowed()) {
 			return;
 		}
@@ -157,7 +157,7 @@ public class KnightController : HumanoidController {
 	// that have been swapped into this script, the copies had variables copied over instead of
 	// the object itself, using the default copy method gets us oldscript.oldscript.variable instead of
 	// oldscript.variable.
-	public override BaseMovement CopyPublicVars(BaseMovement old) {
+	public virtual BaseMovement CopyPublicVars(BaseMovement old) {
 		
 		// Copy data
 		BaseMovement returnObj = new BaseMovement(); 
@@ -183,7 +183,7 @@ public class KnightController : HumanoidController {
 	// to the knight being disabled.
 	
 	// forceSpawn - if this is true, spawn from the knight we're swapping from
-	public override IEnumerator Spawn(bool forceSpawn) {
+	public virtual IEnumerator Spawn(bool forceSpawn) {
 
 		deathFunctions.DeathVarsSwitch(false);
 		
@@ -248,7 +248,7 @@ public class KnightController : HumanoidController {
 		
 	}
 
-	public override void SetMovementVariables() {
+	public virtual void SetMovementVariables() {
 
 		float horizontal	= cInput.GetAxis("Horizontal");
 		float movementRaw	= cInput.GetAxisRaw("Horizontal");
@@ -274,7 +274,7 @@ public class KnightController : HumanoidController {
 	
 	}
 
-	public override float GetGroundedVelocityChange() {
+	public virtual float GetGroundedVelocityChange() {
 
 		Vector3 desiredVelocity = movement.direction * movement.runSpeed;
 
@@ -291,7 +291,7 @@ public class KnightController : HumanoidController {
 		return velocityChangeX;
 	}
 
-	public override void UpdateSmoothedMovementDirection() {
+	public virtual void UpdateSmoothedMovementDirection() {
 
 		// Don't start hangtime when we're about to control the player with a platform
 		if(grounded && ignoreGravity) {
@@ -342,7 +342,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 
-	public override void UpdateFacing () {
+	public virtual void UpdateFacing () {
 		Vector3 targetDirection = movement.direction;
 
 		if(targetDirection.sqrMagnitude > 0.01) {
@@ -353,7 +353,7 @@ public class KnightController : HumanoidController {
 	
 	
 	
-	public override void FixedUpdate() {
+	public virtual void FixedUpdate() {
 
 		// Snap knight's Z-position to back to 0
 		Vector3 position = knightTransform.position;
@@ -398,7 +398,7 @@ public class KnightController : HumanoidController {
 		parentPlatform = null;
 	}
 
-	public override void CheckForwardClearance() {
+	public virtual void CheckForwardClearance() {
 		
 		RaycastHit hit = new RaycastHit();
 
@@ -427,7 +427,7 @@ public class KnightController : HumanoidController {
 		
 	}
 	
-	public override void CheckIfGrounded() {
+	public virtual void CheckIfGrounded() {
 		grounded = false;
 		ignoreGravity = false;
 
@@ -463,7 +463,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 
-	public override void OnDrawGizmos() {
+	public virtual void OnDrawGizmos() {
 
 		if(!capCollider)
 			return;
@@ -505,7 +505,7 @@ public class KnightController : HumanoidController {
 
 	}
 	
-	public override void GroundedActions() {
+	public virtual void GroundedActions() {
 		capCollider.material = physicsMaterial;
 
 		if(Time.time > lastJump + 0.1F) {
@@ -518,7 +518,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 	
-	public override void ApplyJumping() {
+	public virtual void ApplyJumping() {
 
 		if(objRigidbody.isKinematic)
 			return;
@@ -555,7 +555,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 
-	public override void ApplyGravity() {
+	public virtual void ApplyGravity() {
 
 		bool holdingJump = cInput.GetButton("Jump");
 
@@ -586,7 +586,7 @@ public class KnightController : HumanoidController {
 		}
 	}	
 
-	public override void ApplyGrabbing () {
+	public virtual void ApplyGrabbing () {
 
 		if(GrabStyle.Cling == grabStyle) {
 
@@ -635,7 +635,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 
-	public override float CalculateJumpVerticalSpeed (float targetJumpHeight) {
+	public virtual float CalculateJumpVerticalSpeed (float targetJumpHeight) {
 		// From the jump height and gravity we deduce the upwards speed
 		// for the character to reach at the apex.
 		
@@ -648,7 +648,7 @@ public class KnightController : HumanoidController {
 		return initialVelocity;
 	}
 	
-	public override void DidJump () {
+	public virtual void DidJump () {
 		jump.jumping = true;
 		jump.reachedApex = false;
 		jump.maxApex = (int)(knightTransform.position.y);
@@ -657,12 +657,12 @@ public class KnightController : HumanoidController {
 	}
 
 	// Added to prevent empty function errors
-	public override void DidLand()
+	public virtual void DidLand()
 	{
 	
 	}
 
-	public override void Update() {
+	public virtual void Update() {
 		if(!canControl)
 			return;
 		
@@ -677,7 +677,7 @@ public class KnightController : HumanoidController {
 		}
 	}
 
-	public override void HitGrabbableObject (Transform hit) {
+	public virtual void HitGrabbableObject (Transform hit) {
 		
 		if(isDead)
 			return;
@@ -702,7 +702,7 @@ public class KnightController : HumanoidController {
 			Instantiate(grabEffect, hit.transform.position, Quaternion.identity);
 	}
 
-	public override void HitHangableObject (Transform hit) {
+	public virtual void HitHangableObject (Transform hit) {
 		
 		if(isDead)
 			return;
@@ -729,7 +729,7 @@ public class KnightController : HumanoidController {
 		joint.spring = 2000;
 	}
 
-	public override void HitBalanceObject (Transform hit) {
+	public virtual void HitBalanceObject (Transform hit) {
 		
 		if(isDead)
 			return;
@@ -741,7 +741,7 @@ public class KnightController : HumanoidController {
 		Grab(hit, new Vector3(0.0f, 0.0f, 0.0f), GrabStyle.Balance);
 	}
 
-	public override void Grab (Transform target, Vector3 offset, GrabStyle style) {
+	public virtual void Grab (Transform target, Vector3 offset, GrabStyle style) {
 		// Perform some sort of special move - a grapple, a push, etc.
 		grabTarget = target;
 		grabOffset = offset;
@@ -764,51 +764,51 @@ public class KnightController : HumanoidController {
 	
 	/* BEHAVIOR CALLS - Respond with context specific data about the player */
 
-	public override float GetHangTime() {
+	public virtual float GetHangTime() {
 		return movement.hangTime;
 	}
 
-	public override bool IsMoving() {
+	public virtual bool IsMoving() {
 		return movement.isMoving;
 	}
 
-	public override bool IsInputApplied() {
+	public virtual bool IsInputApplied() {
 		return movement.inputApplied;
 	}
 
-	public override bool IsJumping() {
+	public virtual bool IsJumping() {
 		return jump.jumping;
 	}
 	
-	public override bool IsGrounded() {
+	public virtual bool IsGrounded() {
 		return grounded;
 	}
 
-	public override bool IsGrabbing() {
+	public virtual bool IsGrabbing() {
 		return (grabTarget != null);
 	}
 
-	public override GrabStyle GetGrabStyle() {
+	public virtual GrabStyle GetGrabStyle() {
 		return grabStyle;
 	}
 
-	public override Transform GetGrabTarget() {
+	public virtual Transform GetGrabTarget() {
 		return grabTarget;
 	}
 
-	public override Vector3 GetDirection() {
+	public virtual Vector3 GetDirection() {
 		return transform.forward;
 	}
 	
-	public override Vector3 GetInputDirection() {
+	public virtual Vector3 GetInputDirection() {
 		return movement.inputDirection;
 	}
 
-	public override Vector3 GetVelocity() {
+	public virtual Vector3 GetVelocity() {
 		return objRigidbody.velocity;
 	}
 	
-	public override void Reset () {
+	public virtual void Reset () {
 		gameObject.tag = "Player";
 	}
 	
@@ -816,5 +816,5 @@ public class KnightController : HumanoidController {
 		isDead = input;
 	}
 	
-	public override void Main () {}
+	public virtual void Main () {}
 }

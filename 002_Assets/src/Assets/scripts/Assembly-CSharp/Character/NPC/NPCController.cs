@@ -19,18 +19,18 @@ public class NPCController : HumanoidController {
 	[System.NonSerialized]
 	public bool isFlammable = true;
 	
-	public override void Start () {
+	public virtual void Start () {
 		knightParts.SetIsMale(isMale);
 	}
 	
 	// Move the knight to a specified position in a straight line
-	public override void MoveTo (GameObject location) {
+	public virtual void MoveTo (GameObject location) {
 
 		StartCoroutine(MoveTo (location, Vector3.Distance(location.transform.position, knightTransform.position) / movement.runSpeed));
 		
 	}
 	
-	public override IEnumerator MoveTo (GameObject location, float timeToMove) {
+	public virtual IEnumerator MoveTo (GameObject location, float timeToMove) {
 		
 		// Save for interpolation
 		float start = Time.time;
@@ -68,7 +68,7 @@ public class NPCController : HumanoidController {
 		
 	}
 	
-	public override void LookTo (GameObject obj) {
+	public virtual void LookTo (GameObject obj) {
 	
 		Vector3 direction	= obj.transform.position - knightTransform.position;
 		
@@ -77,7 +77,7 @@ public class NPCController : HumanoidController {
 		
 	}
 	
-	public override bool IsMoving() {return movement.isMoving;}
+	public virtual bool IsMoving() {return movement.isMoving;}
 	
-	public override void Main() {}
+	public virtual void Main() {}
 }

@@ -10,7 +10,7 @@ public class ElectricalController : Controller, ITrap
 	private Collider trigger;
 	public bool startAsStopped = true;
 
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 		lightning = (LineRenderer) GetComponent(typeof(LineRenderer));
 		directCurrent = (ElectricConductor) GetComponent(typeof(ElectricConductor));
@@ -22,7 +22,7 @@ public class ElectricalController : Controller, ITrap
 			StartCurrent();
 	}
 
-	public override void OnTriggerEnter (Collider hit)
+	public virtual void OnTriggerEnter (Collider hit)
 	{
 		//Check to see if the object is already connected to us
 		if(directCurrent.ConnectedToObject(hit.gameObject))
@@ -53,21 +53,21 @@ public class ElectricalController : Controller, ITrap
 		}
     }
 
-	public override void StartCurrent ()
+	public virtual void StartCurrent ()
 	{
 		directCurrent.enabled = true;
 		lightning.enabled = true;
 		trigger.enabled = true;
 	}
 
-	public override void StopCurrent ()
+	public virtual void StopCurrent ()
 	{
 		directCurrent.enabled = false;
 		lightning.enabled = false;
 		trigger.enabled = false;
 	}
 
-	public override void InputOn()
+	public virtual void InputOn()
 	{
 		if(startAsStopped)
 			StartCurrent();
@@ -75,7 +75,7 @@ public class ElectricalController : Controller, ITrap
 			StopCurrent();
 	}
 
-	public override void InputOff()
+	public virtual void InputOff()
 	{
 		if(startAsStopped)
 			StopCurrent();

@@ -49,14 +49,14 @@ public class FlamethrowerController : Controller, ITrap
 	//If firing should start on start. This appears to be the opposite of startAsStopped. 
 	private bool firing = true;
 	
-	public override void Start ()
+	public virtual void Start ()
 	{
 		InputOff();
 		if(!projectile)
 			Debug.LogError("FlamethrowerController requires a projectile!");
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		//Let's calculate our projectile's origin
 		Vector3 initialPosition = transform.TransformPoint(projectileInitialOffset);
@@ -72,7 +72,7 @@ public class FlamethrowerController : Controller, ITrap
 		}
 	}
 	
-	public override void FixedUpdate ()
+	public virtual void FixedUpdate ()
 	{
 		//If we're firing
 		if(firing)
@@ -102,19 +102,19 @@ public class FlamethrowerController : Controller, ITrap
 		}
 	}
 	
-	public override void InputOn()
+	public virtual void InputOn()
 	{
 		firing = startAsStopped;
 		UpdateEffects();
 	}
 
-	public override void InputOff()
+	public virtual void InputOff()
 	{
 		firing = !startAsStopped;
 		UpdateEffects();
 	}
 
-	public override void UpdateEffects()
+	public virtual void UpdateEffects()
 	{
 		if(firing)
 		{

@@ -43,13 +43,13 @@ public class OldCrusherController : Controller, ITrap
 	private bool running = false;
 	private SoundUtilities soundUtil = SoundUtilities.GetInstance();
 	
-	public override void Start ()
+	public virtual void Start ()
 	{
 		stageStarted = Time.time;
 		InputOff();
 	}
 	
-	public override void FixedUpdate ()
+	public virtual void FixedUpdate ()
 	{
 		float lerpValue = 0;
 		switch (stage)
@@ -132,12 +132,12 @@ public class OldCrusherController : Controller, ITrap
 		transform.position = Vector3.Lerp(restPoint.transform.position, crushPoint.transform.position, lerpValue);
 	}
 	//Hurt stuff
-	public override void OnTriggerEnter (Collider hit)
+	public virtual void OnTriggerEnter (Collider hit)
 	{
 		hit.SendMessage(impactMessage, SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public override void InputOn()
+	public virtual void InputOn()
 	{
 		if(crusherStyle != CrusherStyle.ContinuousInverted)
 			StartCoroutine(Activate());
@@ -145,7 +145,7 @@ public class OldCrusherController : Controller, ITrap
 			Deactivate();
 	}
 	
-	public override void InputOff()
+	public virtual void InputOff()
 	{
 		if(crusherStyle != CrusherStyle.ContinuousInverted)
 			Deactivate();
@@ -153,18 +153,18 @@ public class OldCrusherController : Controller, ITrap
 			StartCoroutine(Activate());
 	}
 	
-	public override IEnumerator Activate()
+	public virtual IEnumerator Activate()
 	{
 		yield return new WaitForSeconds(firstActivationDelay);
 		running = true;
 	}
 
-	public override void Deactivate()
+	public virtual void Deactivate()
 	{
 		running = false;
 	}
 	
-	public override void PlayImpactEffects()
+	public virtual void PlayImpactEffects()
 	{
 		Instantiate(impactEffect, collider.bounds.center, transform.rotation);
 		Camera.main.SendMessage("Shake", ShakeStyle.Omni);

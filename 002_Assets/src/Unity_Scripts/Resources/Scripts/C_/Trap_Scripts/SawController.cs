@@ -21,7 +21,7 @@ public class SawController : Controller, ITrap
 
 	private Transform objTransform;
 	
-	public override void Start ()
+	public virtual void Start ()
 	{	
 		objTransform = transform;
 		damage = collider;
@@ -32,7 +32,7 @@ public class SawController : Controller, ITrap
 			StartBlade();
 	}
 
-	public override void FixedUpdate ()
+	public virtual void FixedUpdate ()
 	{
 		rate -= changeRate * Time.deltaTime;
 		int direction = reverseRotation ? -1 : 1;
@@ -48,7 +48,7 @@ public class SawController : Controller, ITrap
 	
 	#region start & stop blade
 	
-	public override void StopBlade()
+	public virtual void StopBlade()
 	{
 		rotating = false;
 		if(damage)
@@ -56,7 +56,7 @@ public class SawController : Controller, ITrap
 		SetRate();
 	}
 	
-	public override void StartBlade()
+	public virtual void StartBlade()
 	{
 		rotating = true;
 		if(damage)
@@ -64,7 +64,7 @@ public class SawController : Controller, ITrap
 		SetRate();
 	}
 	
-	public override void SetRate()
+	public virtual void SetRate()
 	{
 		if(rate > 0)
 			rate = 1 - rate;
@@ -74,7 +74,7 @@ public class SawController : Controller, ITrap
 	#endregion
 	
 	#region inputs
-	public override void InputOn()
+	public virtual void InputOn()
 	{
 		if(startAsStopped)
 			StartBlade();
@@ -82,7 +82,7 @@ public class SawController : Controller, ITrap
 			StopBlade();
 	}
 
-	public override void InputOff()
+	public virtual void InputOff()
 	{
 		if(startAsStopped)
 			StopBlade();
@@ -91,7 +91,7 @@ public class SawController : Controller, ITrap
 	}
 	#endregion
 	
-	public override void OnTriggerEnter (Collider hit)
+	public virtual void OnTriggerEnter (Collider hit)
 	{
 		if(!Util.IsKnight(hit) || hit.collider.isTrigger)
 			return;

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Level Scripts/Level Attributes")]
+[System.Serializable]
+public class LevelAttributes : MonoBehaviour {
+
+	[SerializeField]
+	private Rect bounds;		//the level's bounds, the camera stays inside them
+	public int parDeaths;
+	public int parTime;			//in seconds
+	
+	private static LevelAttributes instance;
+	
+	public static LevelAttributes GetInstance () {
+		if (!instance)
+			instance = (LevelAttributes) FindObjectOfType(typeof(LevelAttributes));
+		return instance;
+	}
+	
+	public Rect GetBounds () {
+		return bounds;
+	}
+	
+	//hand the pars to the main controller and start the level timer
+	public void Start () {
+		MainController mainController = MainController.GetInstance();
+		if (!mainController) return;
+		mainController.SetPars(parDeaths, parTime);
+		mainController.StartCoroutine(mainController.StartLevel());
+	}
+}
