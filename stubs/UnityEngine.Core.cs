@@ -816,7 +816,7 @@ namespace UnityEngine
 				if (w is WaitForFixedUpdate) ready = phase == 1;
 				else if (w is WaitForEndOfFrame || (w is Type && (Type)w == typeof(WaitForEndOfFrame))) ready = phase == 2;
 				else if (phase != 0 || co.steppedFrame == Time.frameCount) ready = false;
-				else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt;
+				else if (w is WaitForSeconds) ready = Time.time >= co.resumeAt - 1e-4f;
 				else if (w is Coroutine) ready = ((Coroutine)w).done;
 				else if (w is WWW) ready = ((WWW)w).isDone;
 				else ready = true;
