@@ -97,7 +97,7 @@ namespace UnityEngine
 				if (!owned) { shared = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray(); owned = true; }
 				return shared;
 			}
-			set { shared = value ?? new Material[0]; owned = true; }
+			set { shared = value == null ? new Material[0] : (Material[])value.Clone(); owned = false; }
 		}
 		public Material material
 		{

@@ -25,6 +25,7 @@ public class SoundUtilities : ScriptableObject {
 	}
 	
 	public static SoundUtilities GetInstance () {
+		if(instance == null) CreateInstance<SoundUtilities>();
 		return instance;
 	}
 
