@@ -67,5 +67,13 @@ namespace UnityEngine
 		public static string Focused { get { return GUI.lastFocused; } }
 		public static List<AudioClip> Played { get { return AudioSource.played; } }
 		public static List<string> Logs { get { return Debug.logs; } }
+		// The editor's scene view: every object's OnDrawGizmos, the selected ones' OnDrawGizmosSelected; returns what Gizmos drew.
+		public static List<string> DrawGizmos(params GameObject[] selected)
+		{
+			Gizmos.drawn.Clear();
+			foreach (GameObject go in Engine.Live()) Engine.Send(go, "OnDrawGizmos", null);
+			foreach (GameObject go in selected) Engine.Send(go, "OnDrawGizmosSelected", null);
+			return Gizmos.drawn;
+		}
 	}
 }

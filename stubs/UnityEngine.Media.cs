@@ -212,21 +212,33 @@ namespace UnityEngine
 			public Color32 color;
 		}
 		internal Particle[] particles = new Particle[0];
+		float agedAt = Time.time;
 		public bool playing = true;
 		public bool isPlaying { get { return playing; } }
 		public bool isStopped { get { return !playing; } }
-		public int particleCount { get { return particles.Length; } }
+		public int particleCount { get { return Alive.Length; } }
 		public int maxParticles = 1000;
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Emit(int count) { SetParticles(particles.Concat(Enumerable.Repeat(new Particle { position = transform.position, lifetime = 1, startLifetime = 1 }, count)).ToArray(), particles.Length + count); }
+		public void Emit(int count) { SetParticles(Alive.Concat(Enumerable.Repeat(new Particle { position = transform.position, lifetime = 1, startLifetime = 1 }, count)).ToArray(), particles.Length + count); }
 		public int GetParticles(Particle[] into)
 		{
-			int n = Math.Min(into.Length, particles.Length);
+			int n = Math.Min(into.Length, Alive.Length);
 			Array.Copy(particles, into, n);
 			return n;
 		}
-		public void SetParticles(Particle[] from, int size) { particles = from.Take(size).ToArray(); }
+		public void SetParticles(Particle[] from, int size) { particles = from.Take(size).ToArray(); agedAt = Time.time; }
+		// Particles live out their remaining lifetime as game time passes, moving with their velocity.
+		Particle[] Alive
+		{
+			get
+			{
+				float dt = Time.time - agedAt;
+				agedAt = Time.time;
+				if (dt > 0) particles = particles.Select(p => { p.lifetime -= dt; p.position += p.velocity * dt; return p; }).Where(p => p.lifetime > 0).ToArray();
+				return particles;
+			}
+		}
 	}
 	public class ParticleEmitter : Component { public bool emit = true; }
 
@@ -309,11 +321,13 @@ namespace UnityEngine
 	public static class Gizmos
 	{
 		public static Color color;
-		public static void DrawIcon(Vector3 center, string name) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		internal static readonly List<string> drawn = new List<string>();
+		static void Draw(string shape, params object[] args) { drawn.Add(shape + " " + string.Join(" ", args.Select(a => Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)))); }
+		public static void DrawIcon(Vector3 center, string name) { Draw("Icon", center, name); }
+		public static void DrawLine(Vector3 from, Vector3 to) { Draw("Line", from, to); }
+		public static void DrawSphere(Vector3 center, float radius) { Draw("Sphere", center, radius); }
+		public static void DrawWireSphere(Vector3 center, float radius) { Draw("WireSphere", center, radius); }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { Draw("WireCube", center, size); }
 	}
 
 	// The project's layer names (ProjectSettings in Unity), read from Layers.txt beside the game's Resources.
