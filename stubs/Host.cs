@@ -27,6 +27,7 @@ namespace UnityEngine
 			GUI.lastPass.Clear(); GUI.pendingClick = null; GUI.pendingFills.Clear();
 			AudioSource.played.Clear();
 			Debug.logs.Clear();
+			Debug.isDebugBuild = false;
 			Application.quitRequested = false;
 			Application.openedURLs.Clear();
 			GameServer.records.Clear();

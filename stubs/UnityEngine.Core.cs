@@ -820,7 +820,9 @@ namespace UnityEngine
 				else if (w is Coroutine) ready = ((Coroutine)w).done;
 				else if (w is WWW) ready = ((WWW)w).isDone;
 				else ready = true;
-				if (ready) Step(co);
+				if (!ready) continue;
+				try { Step(co); }
+				catch (Exception e) { Debug.LogError(e); }
 			}
 			coroutines.RemoveAll(c => c.done);
 		}
@@ -834,7 +836,13 @@ namespace UnityEngine
 					if (b != null && b.awake && b.enabled && !b.destroyed && go.activeInHierarchy) yield return b;
 				}
 		}
-		static void Broadcast(string message) { foreach (Behaviour b in Running().ToArray()) if (!b.destroyed && b.enabled) Call(b, message); }
+		// As in Unity, an exception in one script's message is logged and the frame goes on.
+		static void Broadcast(string message) { foreach (Behaviour b in Running().ToArray()) if (!b.destroyed && b.enabled) Guarded(b, message); }
+		static void Guarded(Behaviour b, string message)
+		{
+			try { Call(b, message); }
+			catch (Exception e) { Debug.LogError(e); }
+		}
 
 		internal static void Frame(float dt)
 		{
@@ -843,7 +851,7 @@ namespace UnityEngine
 			Time.realtimeSinceStartup += dt;
 			Time.deltaTime = dt * Time.timeScale;
 			foreach (Behaviour b in Running().ToArray())
-				if (!b.started && !b.destroyed) { b.started = true; Call(b, "Start"); }
+				if (!b.started && !b.destroyed) { b.started = true; Guarded(b, "Start"); }
 			fixedAccumulator += Time.deltaTime;
 			while (Time.timeScale > 0 && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
@@ -857,6 +865,7 @@ namespace UnityEngine
 			}
 			Time.time += fixedAccumulator - (fixedAccumulator = 0);
 			Broadcast("Update");
+			foreach (GameObject go in Live()) foreach (Animation a in go.GetComponents<Animation>()) if (a.enabled) a.Tick();
 			RunCoroutines(0);
 			Broadcast("LateUpdate");
 			GUI.BeginPass();

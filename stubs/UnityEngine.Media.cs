@@ -48,7 +48,7 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
+		public void SetPixel(int x, int y, Color c) { pixels[(y % height) * width + x % width] = c; }
 		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
 		public void Apply() { }
 	}
@@ -291,7 +291,7 @@ namespace UnityEngine
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void CrossFadeQueued(string name) { Play(name); }
 		public void CrossFadeQueued(string name, float fadeLength) { Play(name); }
-		void Update() { foreach (AnimationState s in states) if (s.enabled) s.time += Time.deltaTime * s.speed; }
+		internal void Tick() { foreach (AnimationState s in states) if (s.enabled) s.time += Time.deltaTime * s.speed; }
 	}
 
 	public struct AnimatorStateInfo

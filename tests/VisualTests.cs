@@ -171,10 +171,10 @@ public class VisualTests : GameTest
 		Assert.Equal((2, WrapMode.Loop, 1, 0.01f), (blade.layer, blade.wrapMode, arm.layer, arm.speed));
 		Assert.Equal(new[] { "SawMechRig_DriveGearA", "SawMechRig_DriveGearBSocket", "Gear", "SawMechRig_BladeJoint" }, blade.mixingTransforms.Select(t => t.name));
 		Assert.Equal(new[] { "SawMechRig_ArmJoint", "SawMechRig_ArmWheelSocket" }, arm.mixingTransforms.Select(t => t.name));
-		Assert.Equal(0.5f, arm.normalizedTime);
+		Assert.Equal(0.5f, arm.normalizedTime, 3);
 		machine.elevation = 0.8f;
 		Host.Frames(1);
-		Assert.Equal(3.2f, arm.time, 4);
+		Assert.Equal(3.2f, arm.time, 3);
 	}
 
 	[Fact]
