@@ -51,7 +51,12 @@ namespace UnityScript.Lang
             return InnerList.Count;
         }
 
-        public void Remove(object value) => InnerList.Remove(value);
+        // Compares as UnityScript's == does: a destroyed Unity object equals null.
+        public void Remove(object value)
+        {
+            for (int i = 0; i < InnerList.Count; i++)
+                if (InnerList[i] == null ? value == null : InnerList[i].Equals(value)) { InnerList.RemoveAt(i); return; }
+        }
 
         public string join(string separator)
         {

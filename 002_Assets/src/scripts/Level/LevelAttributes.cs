@@ -4,8 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class LevelAttributes : MonoBehaviour {
 
-	[SerializeField]
-	private Rect bounds;		//the level's bounds, the camera stays inside them
+	public Rect bounds;			//the level's bounds (world units), the camera stays inside them
 	public int parDeaths;
 	public int parTime;			//in seconds
 	
