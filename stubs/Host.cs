@@ -21,7 +21,7 @@ namespace UnityEngine
 			Engine.loadedLevel = Engine.pendingLevel = -1;
 			Time.time = Time.realtimeSinceStartup = Time.levelLoadTime = 0;
 			Time.timeScale = 1f;
-			Time.fixedDeltaTime = 0.02f;
+			Time.fixedDeltaTime = Time.deltaTime = 0.02f;
 			Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
 			PlayerPrefs.DeleteAll();
 			GUI.lastPass.Clear(); GUI.pendingClick = null; GUI.pendingFills.Clear();

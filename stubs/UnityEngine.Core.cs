@@ -420,7 +420,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime, realtimeSinceStartup, fixedDeltaTime = 0.02f;
+		public static float time, deltaTime = 0.02f, realtimeSinceStartup, fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		internal static float levelLoadTime;
 		public static int frameCount;
