@@ -352,7 +352,7 @@ namespace UnityEngine
 			for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
 			{
 				string p = Path.Combine(dir, "002_Assets", "src", "Assets", "Resources");
-				if (Directory.Exists(p)) return p;
+				if (Directory.Exists(Path.GetDirectoryName(p))) return p;
 			}
 			return Path.Combine(AppContext.BaseDirectory, "Resources");
 		}

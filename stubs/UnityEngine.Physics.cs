@@ -1,6 +1,7 @@
-// Stand-in for Unity's physics (UnityEngine): a plain engine of boxes and spheres. Bodies integrate each
-// fixed step, overlapping pairs get trigger and collision messages, solid contacts push dynamic bodies out,
-// joints hold their body at its offset from the connected one. Written from the game's callers and Unity's docs.
+// Stand-in for Unity's physics (UnityEngine): a plain engine of boxes (axis-aligned bounds), spheres and upright
+// capsules. Bodies integrate each fixed step, overlapping pairs get trigger and collision messages, solid contacts
+// push bodies out and take away their speed into each other, joints hold their body at its offset from the
+// connected one. Written from the game's callers and Unity's docs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,23 +17,22 @@ namespace UnityEngine
 		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
 	}
 
-	public class PhysicMaterial : Object
-	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-	}
+	public class PhysicMaterial : Object { }
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
+		Vector3 linear;
+		public Vector3 angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f, sleepVelocity = 0.14f, maxAngularVelocity = 7f;
-		public bool useGravity = true, isKinematic, freezeRotation, detectCollisions = true;
+		public bool useGravity = true, isKinematic, freezeRotation;
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
-		internal Vector3 force, torque;
+		internal Vector3 force, torque, motion;
 		internal bool sleeping;
+		// Setting the velocity wakes the body, as in Unity.
+		public Vector3 velocity { get { return linear; } set { linear = value; sleeping = false; } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
@@ -42,32 +42,35 @@ namespace UnityEngine
 			{
 				case ForceMode.Force: force += f / mass; break;
 				case ForceMode.Acceleration: force += f; break;
-				case ForceMode.Impulse: velocity += f / mass; break;
-				default: velocity += f; break;
+				case ForceMode.Impulse: linear += f / mass; break;
+				default: linear += f; break;
 			}
 		}
-		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
-		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
 		public void AddTorque(Vector3 t, ForceMode mode)
 		{
 			sleeping = false;
 			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) torque += mode == ForceMode.Force ? t / mass : t;
 			else angularVelocity += mode == ForceMode.Impulse ? t / mass : t;
 		}
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
+		// The push falls off with distance from the centre and points away from it (lifted by upwardsModifier).
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
 		{
 			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
-			Vector3 dir = position - from;
 			float falloff = explosionRadius > 0 ? Mathf.Clamp01(1f - (position - explosionPosition).magnitude / explosionRadius) : 1f;
-			AddForce(dir.normalized * explosionForce * falloff, mode);
+			AddForce((position - from).normalized * explosionForce * falloff, mode);
 		}
 		public void MovePosition(Vector3 p) { position = p; }
 		public void MoveRotation(Quaternion r) { rotation = r; }
 		public bool IsSleeping() { return sleeping; }
-		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
+		public void Sleep() { linear = angularVelocity = Vector3.zero; sleeping = true; }
+		internal bool Dynamic { get { return !isKinematic && !destroyed; } }
+		internal Vector3 Free(Vector3 v)
+		{
+			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
+			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
+			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
+			return v;
+		}
 	}
 
 	public class Collider : Component
@@ -75,7 +78,7 @@ namespace UnityEngine
 		bool isEnabled = true;
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 		public bool isTrigger;
-		public PhysicMaterial material, sharedMaterial;
+		public PhysicMaterial material;
 		public Rigidbody attachedRigidbody
 		{
 			get
@@ -84,9 +87,9 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		internal virtual Vector3 Center { get { return transform.position; } }
-		internal virtual float Radius { get { return -1f; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		// Spheres and capsules are a segment (a point for a sphere) grown by a radius; boxes are their bounds.
+		internal virtual bool Round(out Vector3 p0, out Vector3 p1, out float r) { p0 = p1 = Vector3.zero; r = 0; return false; }
 		internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
 		{
 			var b = new Bounds(t.TransformPoint(center), Vector3.zero);
@@ -94,7 +97,6 @@ namespace UnityEngine
 				b.Encapsulate(t.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
 			return b;
 		}
-		internal static float MaxAbs(Vector3 v) { return Mathf.Max(Mathf.Abs(v.x), Mathf.Max(Mathf.Abs(v.y), Mathf.Abs(v.z))); }
 	}
 
 	public class BoxCollider : Collider
@@ -107,49 +109,46 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public float radius = 0.5f;
-		internal override Vector3 Center { get { return transform.TransformPoint(center); } }
-		internal override float Radius { get { return radius * MaxAbs(transform.lossyScale); } }
-		public override Bounds bounds { get { return new Bounds(Center, Vector3.one * Radius * 2); } }
+		internal override bool Round(out Vector3 p0, out Vector3 p1, out float r)
+		{
+			Vector3 s = transform.lossyScale;
+			p0 = p1 = transform.TransformPoint(center);
+			r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			return true;
+		}
+		public override Bounds bounds { get { Vector3 p, q; float r; Round(out p, out q, out r); return new Bounds(p, Vector3.one * r * 2); } }
 	}
 
+	// Upright along the object's up axis, as the knight's and the NPCs' are.
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		public override Bounds bounds
+		internal override bool Round(out Vector3 p0, out Vector3 p1, out float r)
 		{
-			get
-			{
-				Vector3 size = Vector3.one * radius * 2;
-				size[direction] = Mathf.Max(height, radius * 2);
-				return BoxBounds(transform, center, size);
-			}
+			Vector3 s = transform.lossyScale;
+			r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
+			Vector3 c = transform.TransformPoint(center), half = transform.up * Mathf.Max(0, height * Mathf.Abs(s.y) * 0.5f - r);
+			p0 = c - half; p1 = c + half;
+			return true;
 		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public override Bounds bounds
-		{
-			get { MeshFilter f = GetComponent<MeshFilter>(); return BoxBounds(transform, f != null && f.mesh != null ? f.mesh.bounds.center : Vector3.zero, f != null && f.mesh != null ? f.mesh.bounds.size : Vector3.one); }
-		}
+		public override Bounds bounds { get { return BoxBounds(transform, center, new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2)); } }
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
+		public Collider otherCollider;
 	}
 
+	// What a collision message tells one side about the other; normals point from the other side toward this one.
 	public class Collision
 	{
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
+		public GameObject gameObject { get { return transform.gameObject; } }
 	}
 
 	public struct RaycastHit
@@ -158,37 +157,43 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Transform transform { get { return collider == null ? null : rigidbody != null ? rigidbody.transform : collider.transform; } }
 	}
 
-	public struct JointLimits { public float min, max, minBounce, maxBounce; }
+	public struct JointLimits { public float min, max; }
 
+	[RequireComponent(typeof(Rigidbody))]
 	public class Joint : Component
 	{
 		Rigidbody connected;
-		public Vector3 axis = Vector3.right, anchor;
-		public float breakForce = Mathf.Infinity;
+		public Vector3 axis = Vector3.right;
 		internal Vector3 offset;
 		internal Quaternion relativeRotation;
 		internal bool placed;
+		internal Rigidbody placedTo;
 		public Rigidbody connectedBody { get { return connected; } set { connected = value; placed = false; } }
 	}
-	public class HingeJoint : Joint { public JointLimits limits; public bool useLimits; }
+	public class HingeJoint : Joint { public JointLimits limits; }
 	public class FixedJoint : Joint { }
-	public class SpringJoint : Joint { public float spring = 2f, damper = 0.2f, minDistance, maxDistance; }
+	public class SpringJoint : Joint { public float spring = 2f, minDistance, maxDistance; }
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public const int DefaultRaycastLayers = ~4;
+		const int DefaultRaycastLayers = ~(1 << 2);
+		// Solid pairs this close count as touching (Unity's contact offset); shallower vertical overlaps than Slop
+		// between boxes are floors and ceilings, so a box sliding over the seam of two floor boxes is not stopped.
+		const float Skin = 0.01f, Slop = 0.05f;
 		static readonly HashSet<Tuple<Collider, Collider>> ignored = new HashSet<Tuple<Collider, Collider>>();
-		static Dictionary<Tuple<Collider, Collider>, bool> touching = new Dictionary<Tuple<Collider, Collider>, bool>();
+		class Touch { public bool trigger; public int order; }
+		static Dictionary<Tuple<Collider, Collider>, Touch> touching = new Dictionary<Tuple<Collider, Collider>, Touch>();
+		static Dictionary<Rigidbody, Vector3> lastPositions = new Dictionary<Rigidbody, Vector3>();
+		static int touchCount;
 
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore)
+		public static void IgnoreCollision(Collider a, Collider b)
 		{
-			if (ignore) { ignored.Add(Tuple.Create(a, b)); ignored.Add(Tuple.Create(b, a)); }
-			else { ignored.Remove(Tuple.Create(a, b)); ignored.Remove(Tuple.Create(b, a)); }
+			ignored.Add(Tuple.Create(a, b));
+			ignored.Add(Tuple.Create(b, a));
 		}
 
 		static List<Collider> Colliders()
@@ -198,117 +203,130 @@ namespace UnityEngine
 				foreach (Component c in go.components) if (c is Collider && ((Collider)c).enabled && !c.destroyed) list.Add((Collider)c);
 			return list;
 		}
+		static int Depth(Component c) { int d = 0; for (Transform t = c.transform.parent; t != null; t = t.parent) d++; return d; }
+		static float InvMass(Rigidbody r) { return r != null && r.Dynamic ? 1f / Mathf.Max(r.mass, 1e-4f) : 0f; }
+		static Vector3 Motion(Rigidbody r) { return r == null ? Vector3.zero : r.Dynamic ? r.velocity : r.motion; }
 
-		// One fixed step: bodies move, then contacts are found, reported and solved, then joints hold.
+		// One fixed step: bodies move, joints hold, contacts are found, solved and reported, joints hold again.
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
-			var bodies = Engine.Live().SelectMany(g => g.GetComponents<Rigidbody>()).ToArray();
+			ignored.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
+			// Parents first, so that a body below another in the hierarchy ends where its own motion takes it.
+			Rigidbody[] bodies = Engine.Live().SelectMany(g => g.GetComponents<Rigidbody>()).OrderBy(Depth).ToArray();
 			foreach (Rigidbody rb in bodies)
 			{
-				if (rb.isKinematic || rb.sleeping) { rb.force = rb.torque = Vector3.zero; continue; }
+				Vector3 last;
+				rb.motion = lastPositions.TryGetValue(rb, out last) ? (rb.position - last) / dt : Vector3.zero;
+			}
+			var moves = new List<KeyValuePair<Rigidbody, Vector3>>();
+			foreach (Rigidbody rb in bodies)
+			{
+				if (!rb.Dynamic || rb.sleeping) { rb.force = rb.torque = Vector3.zero; continue; }
 				Vector3 v = rb.velocity + rb.force * dt;
 				if (rb.useGravity) v += gravity * dt;
-				v *= 1f / (1f + rb.drag * dt);
-				if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-				if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-				if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
+				v = rb.Free(v * (1f / (1f + rb.drag * dt)));
 				rb.velocity = v;
-				rb.position += v * dt;
 				rb.force = Vector3.zero;
-				if (rb.freezeRotation) rb.angularVelocity = Vector3.zero;
-				else
-				{
-					rb.angularVelocity = (rb.angularVelocity + rb.torque * dt) * (1f / (1f + rb.angularDrag * dt));
-					if (rb.angularVelocity.magnitude > rb.maxAngularVelocity) rb.angularVelocity = rb.angularVelocity.normalized * rb.maxAngularVelocity;
-					if (rb.angularVelocity != Vector3.zero)
-						rb.rotation = Quaternion.AngleAxis(rb.angularVelocity.magnitude * dt * Mathf.Rad2Deg, rb.angularVelocity) * rb.rotation;
-				}
+				moves.Add(new KeyValuePair<Rigidbody, Vector3>(rb, rb.position + v * dt));
+				bool frozen = rb.freezeRotation || (rb.constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
+				Vector3 w = frozen ? Vector3.zero : (rb.angularVelocity + rb.torque * dt) * (1f / (1f + rb.angularDrag * dt));
+				if (w.magnitude > rb.maxAngularVelocity) w = w.normalized * rb.maxAngularVelocity;
+				rb.angularVelocity = w;
 				rb.torque = Vector3.zero;
+				if (w != Vector3.zero) rb.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * rb.rotation;
 			}
+			foreach (var m in moves) m.Key.position = m.Value;
 			HoldJoints();
 			Contacts();
 			HoldJoints();
+			lastPositions = bodies.Where(b => !b.destroyed).ToDictionary(b => b, b => b.position);
 		}
 
+		// Each joint keeps its body where it was against the connected body (or the world) when connected;
+		// two moving bodies share the correction by mass and move on together. A sleeping body on a still one stays asleep.
 		static void HoldJoints()
 		{
 			foreach (Joint j in Engine.Live().SelectMany(g => g.GetComponents<Joint>()).ToArray())
 			{
-				Rigidbody rb = j.GetComponent<Rigidbody>();
-				if (rb == null) continue;
-				Transform other = j.connectedBody == null ? null : j.connectedBody.transform;
-				if (!j.placed)
+				Rigidbody a = j.GetComponent<Rigidbody>(), b = j.connectedBody == null ? null : j.connectedBody;
+				if (a == null || (a.sleeping && (b == null || b.sleeping || (!b.Dynamic && b.motion == Vector3.zero)))) continue;
+				if (!j.placed || !ReferenceEquals(b, j.placedTo))
 				{
 					j.placed = true;
-					j.offset = other == null ? rb.position : other.InverseTransformPoint(rb.position);
-					j.relativeRotation = other == null ? rb.rotation : Quaternion.Inverse(other.rotation) * rb.rotation;
+					j.placedTo = b;
+					j.offset = b == null ? a.position : b.transform.InverseTransformPoint(a.position);
+					j.relativeRotation = b == null ? a.rotation : Quaternion.Inverse(b.rotation) * a.rotation;
 				}
-				Vector3 target = other == null ? j.offset : other.TransformPoint(j.offset);
-				var spring = j as SpringJoint;
-				if (spring != null && other != null)
-				{
-					Vector3 anchorPoint = other.position;
-					Vector3 d = rb.position - anchorPoint;
-					float rest = (target - anchorPoint).magnitude;
-					float max = Mathf.Max(rest, spring.maxDistance);
-					if (d.magnitude > max) target = anchorPoint + d.normalized * max; else target = rb.position;
-				}
-				rb.position = target;
-				if (j is FixedJoint) rb.rotation = other == null ? j.relativeRotation : other.rotation * j.relativeRotation;
-				if (!rb.isKinematic) rb.velocity = j.connectedBody == null ? Vector3.zero : j.connectedBody.velocity;
+				float ia = InvMass(a), ib = InvMass(b);
+				if (ia + ib == 0) continue;
+				Vector3 error = (b == null ? j.offset : b.transform.TransformPoint(j.offset)) - a.position;
+				Vector3 pa = a.position + error * (ia / (ia + ib)), pb = b == null ? Vector3.zero : b.position - error * (ib / (ia + ib));
+				Vector3 v = ib == 0 ? Motion(b) : ia == 0 ? Motion(a) : (a.velocity * a.mass + b.velocity * b.mass) / (a.mass + b.mass);
+				bool bFirst = b != null && Depth(b) < Depth(a);
+				if (bFirst && ib > 0) b.position = pb;
+				if (ia > 0) { a.position = pa; a.velocity = v; }
+				if (!bFirst && ib > 0) b.position = pb;
+				if (ib > 0) b.velocity = v;
+				if (j is FixedJoint && ia > 0) a.rotation = b == null ? j.relativeRotation : b.rotation * j.relativeRotation;
+				else if (j is FixedJoint && ib > 0) b.rotation = a.rotation * Quaternion.Inverse(j.relativeRotation);
 			}
 		}
 
+		// Triggers meet anything with a body; solid pairs need a moving (non-kinematic) body on one side.
+		// Messages go out in the order the pairs first touched; leaving is told only while both colliders still take part.
 		static void Contacts()
 		{
 			List<Collider> all = Colliders();
-			var now = new Dictionary<Tuple<Collider, Collider>, bool>();
-			var messages = new List<Action>();
+			var now = new Dictionary<Tuple<Collider, Collider>, Touch>();
+			var messages = new List<KeyValuePair<int, Action>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int k = i + 1; k < all.Count; k++)
 				{
 					Collider a = all[i], b = all[k];
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || (ra != null && ra == rb) || ignored.Contains(Tuple.Create(a, b))) continue;
-					if ((ra != null && !ra.detectCollisions) || (rb != null && !rb.detectCollisions)) continue;
-					Vector3 normal, point;
-					float depth;
-					if (!Overlap(a, b, out normal, out depth, out point)) continue;
-					var key = Tuple.Create(a, b);
+					if ((ra == null && rb == null) || ra == rb || ignored.Contains(Tuple.Create(a, b))) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
-					now[key] = trigger;
-					bool was = touching.ContainsKey(key);
-					if (!trigger) Solve(a, b, ra, rb, normal, depth);
-					string phase = was ? "Stay" : "Enter";
-					messages.Add(() => Report(a, b, trigger, phase, normal, point));
+					if (!trigger && InvMass(ra) + InvMass(rb) == 0) continue;
+					Bounds x = a.bounds, y = b.bounds;
+					Vector3 gap = Vector3.Max(x.min, y.min) - Vector3.Min(x.max, y.max);
+					if (Mathf.Max(gap.x, Mathf.Max(gap.y, gap.z)) >= Skin) continue;
+					Vector3 normal, point;
+					float depth = Overlap(a, b, out normal, out point);
+					if (trigger ? depth <= 0 : depth <= -Skin) continue;
+					var key = Tuple.Create(a, b);
+					Touch was;
+					touching.TryGetValue(key, out was);
+					var touch = now[key] = new Touch { trigger = trigger, order = was != null ? was.order : ++touchCount };
+					if (!trigger && depth > 0) Solve(ra, rb, normal, depth);
+					string phase = was != null ? "Stay" : "Enter";
+					messages.Add(new KeyValuePair<int, Action>(touch.order, () => Report(a, b, trigger, phase, normal, point)));
 				}
+			var taking = new HashSet<Collider>(all);
 			foreach (var pair in touching)
-				if (!now.ContainsKey(pair.Key))
+				if (!now.ContainsKey(pair.Key) && taking.Contains(pair.Key.Item1) && taking.Contains(pair.Key.Item2))
 				{
-					var key = pair.Key;
-					bool trigger = pair.Value;
-					messages.Add(() => Report(key.Item1, key.Item2, trigger, "Exit", Vector3.zero, key.Item1.transform.position));
+					Collider a = pair.Key.Item1, b = pair.Key.Item2;
+					bool trigger = pair.Value.trigger;
+					messages.Add(new KeyValuePair<int, Action>(pair.Value.order, () => Report(a, b, trigger, "Exit", Vector3.zero, a.transform.position)));
 				}
 			touching = now;
-			foreach (Action m in messages) m();
+			foreach (var m in messages.OrderBy(m => m.Key)) m.Value();
 		}
 
-		// normal points from b toward a
-		static void Solve(Collider a, Collider b, Rigidbody ra, Rigidbody rb, Vector3 normal, float depth)
+		// normal points from b toward a: each moving side is pushed out by its share and loses its speed into the other.
+		static void Solve(Rigidbody ra, Rigidbody rb, Vector3 normal, float depth)
 		{
-			bool da = ra != null && !ra.isKinematic, db = rb != null && !rb.isKinematic;
-			if (!da && !db) return;
-			float share = da && db ? 0.5f : 1f;
-			if (da) Push(ra, normal, depth * share);
-			if (db) Push(rb, -normal, depth * share);
+			float ia = InvMass(ra), ib = InvMass(rb);
+			float into = Vector3.Dot(Motion(ra) - Motion(rb), normal);
+			float impulse = into < 0 ? -into / (ia + ib) : 0;
+			if (ia > 0) Push(ra, normal, depth * ia / (ia + ib), impulse * ia);
+			if (ib > 0) Push(rb, -normal, depth * ib / (ia + ib), impulse * ib);
 		}
-		static void Push(Rigidbody r, Vector3 normal, float depth)
+		static void Push(Rigidbody r, Vector3 normal, float depth, float speed)
 		{
-			r.position += normal * depth;
-			float into = Vector3.Dot(r.velocity, normal);
-			if (into < 0) r.velocity -= normal * into;
-			r.sleeping = false;
+			r.position += r.Free(normal * depth);
+			r.velocity += r.Free(normal * speed);
 		}
 
 		static void Report(Collider a, Collider b, bool trigger, string phase, Vector3 normal, Vector3 point)
@@ -319,19 +337,14 @@ namespace UnityEngine
 				Deliver(b, "OnTrigger" + phase, a);
 				return;
 			}
-			Deliver(a, "OnCollision" + phase, MakeCollision(a, b, normal, point));
-			Deliver(b, "OnCollision" + phase, MakeCollision(b, a, -normal, point));
+			Deliver(a, "OnCollision" + phase, MakeCollision(b, normal, point));
+			Deliver(b, "OnCollision" + phase, MakeCollision(a, -normal, point));
 		}
-		static Collision MakeCollision(Collider self, Collider other, Vector3 normal, Vector3 point)
+		static Collision MakeCollision(Collider other, Vector3 normal, Vector3 point)
 		{
-			Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-			return new Collision
-			{
-				collider = other,
-				contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } },
-				relativeVelocity = (ro == null ? Vector3.zero : ro.velocity) - (rs == null ? Vector3.zero : rs.velocity)
-			};
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, normal = normal, otherCollider = other } } };
 		}
+		// To the collider's object, and to its body's object when that is another one.
 		static void Deliver(Collider self, string message, object arg)
 		{
 			if (self.destroyed) return;
@@ -340,133 +353,121 @@ namespace UnityEngine
 			if (r != null && r.gameObject != self.gameObject) Engine.Send(r.gameObject, message, arg);
 		}
 
-		// Shapes: spheres and (axis-aligned) boxes.
-		static bool Overlap(Collider a, Collider b, out Vector3 normal, out float depth, out Vector3 point)
+		// Signed distance from p to the collider's surface (negative inside), the outward normal there and the nearest surface point.
+		static float Distance(Collider c, Vector3 p, out Vector3 normal, out Vector3 surface)
 		{
-			float ra = a.Radius, rb = b.Radius;
-			if (ra >= 0 && rb >= 0)
+			Vector3 p0, p1;
+			float r;
+			if (c.Round(out p0, out p1, out r))
 			{
-				Vector3 d = a.Center - b.Center;
-				float dist = d.magnitude;
-				normal = dist > 1e-5f ? d / dist : Vector3.up;
-				depth = ra + rb - dist;
-				point = b.Center + normal * rb;
-				return depth > 0;
+				Vector3 q = OnSegment(p0, p1, p), d = p - q;
+				float len = d.magnitude;
+				normal = len > 1e-6f ? d / len : Vector3.up;
+				surface = q + normal * r;
+				return len - r;
 			}
-			if (ra >= 0 || rb >= 0)
+			Bounds b = c.bounds;
+			Vector3 closest = b.ClosestPoint(p), out_ = p - closest;
+			if (out_.sqrMagnitude > 0)
 			{
-				bool aSphere = ra >= 0;
-				Collider s = aSphere ? a : b, box = aSphere ? b : a;
-				float r = aSphere ? ra : rb;
-				Bounds bb = box.bounds;
-				Vector3 c = s.Center, closest = bb.ClosestPoint(c);
-				Vector3 d = c - closest;
-				float dist = d.magnitude;
-				Vector3 n;
-				if (dist > 1e-5f) { n = d / dist; depth = r - dist; }
-				else { n = BoxAxis(bb, c, out depth); depth += r; }
-				point = closest;
-				normal = aSphere ? n : -n;
-				return depth > 0;
+				float len = out_.magnitude;
+				normal = out_ / len;
+				surface = closest;
+				return len;
 			}
-			Bounds x = a.bounds, y = b.bounds;
-			Vector3 overlap = Vector3.Min(x.max, y.max) - Vector3.Max(x.min, y.min);
-			normal = Vector3.up; depth = 0; point = Vector3.zero;
-			if (overlap.x <= 0 || overlap.y <= 0 || overlap.z <= 0) return false;
-			Vector3 delta = x.center - y.center;
-			if (overlap.x <= overlap.y && overlap.x <= overlap.z) { normal = new Vector3(Mathf.Sign(delta.x), 0, 0); depth = overlap.x; }
-			else if (overlap.y <= overlap.z) { normal = new Vector3(0, Mathf.Sign(delta.y), 0); depth = overlap.y; }
-			else { normal = new Vector3(0, 0, Mathf.Sign(delta.z)); depth = overlap.z; }
-			point = (Vector3.Min(x.max, y.max) + Vector3.Max(x.min, y.min)) * 0.5f;
-			return true;
-		}
-		static Vector3 BoxAxis(Bounds b, Vector3 p, out float depth)
-		{
-			Vector3 toMax = b.max - p, toMin = p - b.min;
-			Vector3 best = Vector3.up; depth = float.MaxValue;
+			float depth = float.MaxValue;
+			normal = Vector3.up;
 			for (int i = 0; i < 3; i++)
 			{
-				if (toMax[i] < depth) { depth = toMax[i]; best = Vector3.zero; best[i] = 1; }
-				if (toMin[i] < depth) { depth = toMin[i]; best = Vector3.zero; best[i] = -1; }
+				if (b.max[i] - p[i] < depth) { depth = b.max[i] - p[i]; normal = Vector3.zero; normal[i] = 1; }
+				if (p[i] - b.min[i] < depth) { depth = p[i] - b.min[i]; normal = Vector3.zero; normal[i] = -1; }
 			}
-			return best;
+			surface = p + normal * depth;
+			return -depth;
+		}
+		static Vector3 OnSegment(Vector3 p0, Vector3 p1, Vector3 p)
+		{
+			Vector3 d = p1 - p0;
+			float len2 = d.sqrMagnitude;
+			return len2 < 1e-12f ? p0 : p0 + d * Mathf.Clamp01(Vector3.Dot(p - p0, d) / len2);
 		}
 
-		// Queries; triggers are hit too.
+		// How deep a and b overlap (negative: how far apart), the normal from b toward a and a contact point.
+		static float Overlap(Collider a, Collider b, out Vector3 normal, out Vector3 point)
+		{
+			Vector3 p0, p1;
+			float r;
+			bool aRound = a.Round(out p0, out p1, out r);
+			if (!aRound && !b.Round(out p0, out p1, out r))
+			{
+				Bounds x = a.bounds, y = b.bounds;
+				Vector3 overlap = Vector3.Min(x.max, y.max) - Vector3.Max(x.min, y.min), delta = x.center - y.center;
+				int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
+				if (overlap[axis] > 0 && overlap.y < Slop) axis = 1;
+				normal = Vector3.zero;
+				normal[axis] = delta[axis] < 0 ? -1 : 1;
+				point = (Vector3.Min(x.max, y.max) + Vector3.Max(x.min, y.min)) * 0.5f;
+				return overlap[axis];
+			}
+			// The round one's segment point nearest the other shape: the distance is convex along the segment.
+			Collider round = aRound ? a : b, other = aRound ? b : a;
+			float lo = 0, hi = 1;
+			for (int i = 0; i < 30 && p0 != p1; i++)
+			{
+				float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
+				if (Distance(other, Vector3.Lerp(p0, p1, m1), out normal, out point) < Distance(other, Vector3.Lerp(p0, p1, m2), out normal, out point)) hi = m2; else lo = m1;
+			}
+			float best = float.MaxValue;
+			Vector3 n = Vector3.up;
+			point = Vector3.zero;
+			foreach (float t in new[] { (lo + hi) / 2, 0, 1 })
+			{
+				Vector3 tn, tp;
+				float d = Distance(other, Vector3.Lerp(p0, p1, t), out tn, out tp);
+				if (d < best) { best = d; n = tn; point = tp; }
+			}
+			normal = aRound ? n : -n;
+			return r - best;
+		}
+
+		// Queries; triggers are hit too. A shape the ray starts inside (or the sphere starts overlapping) is not hit, as in Unity.
 		static bool Cast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
 		{
 			hit = new RaycastHit();
 			Vector3 dir = direction.normalized;
 			float best = distance;
 			bool found = false;
+			if (dir == Vector3.zero) return false;
 			foreach (Collider c in Colliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				float t; Vector3 n;
-				bool got = c.Radius >= 0 ? RaySphere(origin, dir, c.Center, c.Radius + radius, out t, out n) : RayBox(origin, dir, c.bounds, radius, out t, out n);
-				if (got && t >= 0 && t <= best)
+				Vector3 n, surface;
+				float d = Distance(c, origin, out n, out surface) - radius, t = 0;
+				if (d < 0) continue;
+				// March along the ray by the free distance until touching; the distance is convex, so once it grows the ray has passed.
+				for (int i = 0; i < 200 && t <= best; i++)
 				{
-					best = t; found = true;
-					hit = new RaycastHit { distance = t, normal = n, point = origin + dir * t - n * radius, collider = c };
+					if (d < 1e-4f)
+					{
+						best = t; found = true;
+						hit = new RaycastHit { distance = t, normal = n, point = surface, collider = c };
+						break;
+					}
+					t += d;
+					float was = d;
+					d = Distance(c, origin + dir * t, out n, out surface) - radius;
+					if (d >= was) break;
 				}
 			}
 			return found;
 		}
-		static bool RaySphere(Vector3 o, Vector3 d, Vector3 c, float r, out float t, out Vector3 n)
-		{
-			Vector3 m = o - c;
-			float b = Vector3.Dot(m, d), cc = Vector3.Dot(m, m) - r * r;
-			t = 0; n = Vector3.up;
-			if (cc > 0 && b > 0) return false;
-			float disc = b * b - cc;
-			if (disc < 0) return false;
-			t = Mathf.Max(0, -b - Mathf.Sqrt(disc));
-			n = (o + d * t - c).normalized;
-			return true;
-		}
-		static bool RayBox(Vector3 o, Vector3 d, Bounds b, float grow, out float t, out Vector3 n)
-		{
-			b.Expand(grow * 2);
-			float tmin = 0, tmax = float.MaxValue;
-			n = Vector3.up; t = 0;
-			int axis = -1; float sign = 0;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Mathf.Abs(d[i]) < 1e-8f)
-				{
-					if (o[i] < b.min[i] || o[i] > b.max[i]) return false;
-					continue;
-				}
-				float t1 = (b.min[i] - o[i]) / d[i], t2 = (b.max[i] - o[i]) / d[i];
-				float s = -1;
-				if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; s = 1; }
-				if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
-				tmax = Mathf.Min(tmax, t2);
-				if (tmin > tmax) return false;
-			}
-			t = tmin;
-			n = Vector3.zero;
-			if (axis >= 0) n[axis] = sign; else n = -d;
-			return true;
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(origin, 0, direction, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Cast(origin, 0, direction, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Cast(origin, 0, direction, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Cast(origin, 0, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Cast(origin, 0, direction, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Cast(origin, 0, direction, out hit, distance, layerMask); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit) { return Cast(origin, radius, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance) { return Cast(origin, radius, direction, out hit, distance, DefaultRaycastLayers); }
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Cast(origin, radius, direction, out hit, distance, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Linecast(start, end, out h, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) { return Linecast(start, end, out hit, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) { return Cast(start, 0, end - start, out hit, (end - start).magnitude, layerMask); }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, DefaultRaycastLayers); }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Cast(start, 0, end - start, out h, (end - start).magnitude, layerMask); }
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
-			return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 &&
-				(c.Radius >= 0 ? (c.Center - position).magnitude <= c.Radius + radius : (c.bounds.ClosestPoint(position) - position).magnitude <= radius)).ToArray();
+			Vector3 n, s;
+			return Colliders().Where(c => (DefaultRaycastLayers & (1 << c.gameObject.layer)) != 0 && Distance(c, position, out n, out s) <= radius).ToArray();
 		}
 	}
 }
