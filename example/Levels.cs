@@ -69,12 +69,12 @@ public static class Levels
 		cling.collider.isTrigger = true;
 		cling.layer = IgnoreRaycast;
 		cling.AddComponent<ClingableObject>();
-		GameObject ring = Block("Hang Ring", new Vector3(24, 5, 0), new Vector3(1, 1, 1));
+		GameObject ring = Block("Hang Ring", new Vector3(24, 5, 0), new Vector3(1, 3, 1));
 		ring.collider.isTrigger = true;
 		ring.layer = IgnoreRaycast;
 		ring.AddComponent<Rigidbody>().isKinematic = true;
 		ring.AddComponent<HangableObject>().offset = new Vector3(0, -3, 0);
-		Block("Balance Log", new Vector3(32, 0.2f, 0), new Vector3(3, 0.4f, 2)).AddComponent<BalanceObject>();
+		Block("Balance Log", new Vector3(32, 0.2f, 0), new Vector3(6, 0.4f, 2)).AddComponent<BalanceObject>();
 
 		var attributes = new GameObject("Level Attributes").AddComponent<LevelAttributes>();
 		attributes.gameObject.AddComponent<AudioSource>();

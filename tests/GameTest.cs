@@ -10,6 +10,24 @@ public abstract class GameTest
 
 	// A component on an object outside the scene: it gets no messages, so its rules can be called alone.
 	protected static T Loose<T>() where T : Component { return Host.Prefab(() => new GameObject(typeof(T).Name).AddComponent<T>()); }
+
+	// The example's level 1, loaded and run until the camera has brought the knight to life.
+	protected static KnightController PlayLevel()
+	{
+		KnightController knight = null;
+		Host.AddLevel("Level 1", () => knight = Levels.PlayLevel());
+		Host.LoadLevel(0);
+		Host.Frames(15);
+		return knight;
+	}
+
+	// Holds a key for as many frames as it takes until the condition holds (at most max).
+	protected static void HoldUntil(KeyCode key, System.Func<bool> done, int max = 500)
+	{
+		Host.Press(key);
+		for (int i = 0; i < max && !done(); i++) Host.Frames(1);
+		Host.Release(key);
+	}
 }
 
 // Stands where a level's target would: notes each InputOn/InputOff it receives, with the time.
