@@ -2,6 +2,7 @@
 //   frames N | press KEY | release KEY | tap KEY | show
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -45,5 +46,8 @@ public static class Program
 			Console.WriteLine("knight " + k.transform.position + " velocity " + k.GetVelocity() + " grounded " + k.IsGrounded()
 				+ " grabbing " + (k.IsGrabbing() ? k.GetGrabStyle().ToString() : "no") + " facing " + (k.GetDirection().x >= 0 ? "right" : "left"));
 		Console.WriteLine("camera " + Camera.main.transform.position);
+		Console.WriteLine("deaths " + MainController.deathsInLevel + ", last clips: " + string.Join(", ", Host.Played.Skip(Math.Max(0, Host.Played.Count - 3)).Select(c => c.name)));
+		foreach (CorpseController corpse in UnityEngine.Object.FindObjectsOfType(typeof(CorpseController)))
+			Console.WriteLine("corpse " + corpse.transform.position);
 	}
 }

@@ -275,6 +275,8 @@ namespace UnityEngine
 
 		// Triggers meet anything with a body; solid pairs need a moving (non-kinematic) body on one side.
 		// Messages go out in the order the pairs first touched; leaving is told only while both colliders still take part.
+		static bool Jointed(Rigidbody a, Rigidbody b) { return a != null && b != null && a.GetComponents<Joint>().Any(j => j.connectedBody == b); }
+
 		static void Contacts()
 		{
 			List<Collider> all = Colliders();
@@ -288,6 +290,7 @@ namespace UnityEngine
 					if ((ra == null && rb == null) || ra == rb || ignored.Contains(Tuple.Create(a, b))) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && InvMass(ra) + InvMass(rb) == 0) continue;
+					if (!trigger && (Jointed(ra, rb) || Jointed(rb, ra))) continue; // bodies a joint connects do not collide
 					Bounds x = a.bounds, y = b.bounds;
 					Vector3 gap = Vector3.Max(x.min, y.min) - Vector3.Min(x.max, y.max);
 					if (Mathf.Max(gap.x, Mathf.Max(gap.y, gap.z)) >= Skin) continue;
