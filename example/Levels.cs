@@ -1,4 +1,5 @@
 // The example's scenes, built in code as the Unity editor would have saved them. Tests build from here too.
+using System.Linq;
 using UnityEngine;
 
 public static class Levels
@@ -86,7 +87,183 @@ public static class Levels
 		camera.transform.position = new Vector3(0, 5, -15);
 		camera.AddComponent<Camera>();
 		camera.AddComponent<CameraFocus>();
-		new GameObject("Main Controller").AddComponent<MainController>();
+		Controller();
+		Goal(new Vector3(46, 2, 0));
 		return Knight(Vector3.zero);
+	}
+
+	// The main controller, as a level opened on its own carries it; the one kept from an earlier level stays alone.
+	public static MainController Controller()
+	{
+		var found = (MainController)Object.FindObjectOfType(typeof(MainController));
+		if (found) return found;
+		var controller = new GameObject("Main Controller").AddComponent<MainController>();
+		controller.audio.clip = new AudioClip { name = "Music", length = 120 };
+		controller.audio.loop = true;
+		return controller;
+	}
+
+	static GameObject MainCamera(Vector3 at)
+	{
+		var camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.transform.position = at;
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
+	static LevelAttributes Attributes(Rect bounds, int parDeaths, int parTime)
+	{
+		var attributes = new GameObject("Level Attributes").AddComponent<LevelAttributes>();
+		attributes.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "Level Music", length = 120 };
+		attributes.bounds = bounds;
+		attributes.parDeaths = parDeaths;
+		attributes.parTime = parTime;
+		return attributes;
+	}
+
+	static Transform Marker(string name, Vector3 at)
+	{
+		var go = new GameObject(name);
+		go.transform.position = at;
+		return go.transform;
+	}
+
+	static GameObject Part(string name, Transform parent, Vector3 localPosition)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	// Level 0: the intro. Two knights look on as a body falls, the flamethrower fires, the title lights up, dust flies;
+	// then the menu. IntroEventScript, started first, makes the main controller that the level lacks.
+	public static IntroEventScript Intro()
+	{
+		var intro = new GameObject("Intro Event").AddComponent<IntroEventScript>();
+		Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(30, 1, 4));
+		LevelAttributes attributes = Attributes(new Rect(-15, -5, 30, 20), 0, 0);
+		MainCamera(new Vector3(0, 3, -12)).AddComponent<CameraScrolling>();
+		intro.levelAttributes = attributes.transform;
+		intro.knight1 = Marker("Knight 1", new Vector3(-4, 0, 0));
+		intro.knight2 = Marker("Knight 2", new Vector3(4, 0, 0));
+		intro.knight1.gameObject.AddComponent<Animator>();
+		intro.knight2.gameObject.AddComponent<Animator>();
+		intro.bodySpawn = Marker("Body Spawn", new Vector3(0, 10, 0));
+		intro.bodyPrefab = Host.Prefab(() =>
+		{
+			var body = new GameObject("Falling Body");
+			body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 1.8f, 0.5f);
+			body.AddComponent<Rigidbody>();
+			return body.transform;
+		});
+		var flamethrower = Marker("Flamethrower", new Vector3(8, 1, 0)).gameObject.AddComponent<FlamethrowerController>();
+		flamethrower.transform.rotation = Quaternion.LookRotation(Vector3.left);
+		flamethrower.projectile = Host.Prefab(() => new GameObject("Flame").AddComponent<FlamethrowerProjectileController>().transform);
+		intro.flamethrower = flamethrower.transform;
+		intro.text = Marker("Title", new Vector3(0, 5, 0));
+		intro.text.gameObject.AddComponent<TextMesh>().text = "Life Goes On";
+		intro.text.gameObject.AddComponent<Light>().intensity = 0;
+		var lightUp = intro.text.gameObject.AddComponent<LightSwitch>();
+		lightUp.colourA = lightUp.colourB = Color.white;
+		lightUp.intensityB = 1;
+		lightUp.rangeA = lightUp.rangeB = 10;
+		intro.dust = Effect("Dust");
+		intro.dustTarget = Marker("Dust Target", new Vector3(0, 0, 0));
+		return intro;
+	}
+
+	// The goal of level 1: NextLevelLoader's trigger, which opens the victory screen.
+	public static NextLevelLoader Goal(Vector3 at)
+	{
+		GameObject goal = Block("Goal", at, new Vector3(2, 4, 4));
+		goal.collider.isTrigger = true;
+		goal.layer = IgnoreRaycast;
+		goal.AddComponent<AudioSource>().clip = new AudioClip { name = "Fanfare", length = 2 };
+		var loader = goal.AddComponent<NextLevelLoader>();
+		loader.grabEffect = Effect("Grab Effect");
+		loader.timeDilation = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0.2f), new Keyframe(1, 1));
+		loader.timeDilationDuration = 1.5f;
+		loader.victoryObject = VictoryScreen();
+		loader.victoryObjectPosition = at + new Vector3(0, 2, -6);
+		return loader;
+	}
+
+	// The victory screen prefab: a key press starts the death counter on its digit wheels; once counted, the summary
+	// (deaths, par deaths, time, par time) opens the level-complete menu; a flavour line; the cart is loaded with bodies.
+	public static GameObject VictoryScreen()
+	{
+		return Host.Prefab(() =>
+		{
+			var screen = new GameObject("Victory Screen");
+			screen.AddComponent<InputOnAnyKey>();
+			var counter = screen.AddComponent<DeathCounterScript>();
+			counter.numberObject = new GameObject("Number");
+			counter.numberObject.AddComponent<MeshRenderer>();
+			counter.numberObject.AddComponent<CounterNumber>();
+			counter.digitObjects = new[] { "Ones", "Tens" }.Select((name, i) => Part(name, screen.transform, new Vector3(1 - i, 0, 0)).AddComponent<DeathCounterWheelScript>()).ToArray();
+			var summary = Part("Summary", screen.transform, new Vector3(0, -1, 0)).AddComponent<VictorySummaryTextScript>();
+			TextMesh[] texts = new[] { "Deaths", "Par Deaths", "Time", "Par Time" }.Select((name, i) => Part(name, summary.transform, new Vector3(0, -i * 0.5f, 0)).AddComponent<TextMesh>()).ToArray();
+			summary.deathCountObject = texts[0]; summary.deathParCountObject = texts[1]; summary.timeObject = texts[2]; summary.timeParObject = texts[3];
+			counter.finishedObjects = new[] { summary.gameObject };
+			var flavour = Part("Flavour", screen.transform, new Vector3(0, -3, 0)).AddComponent<VictoryFlavourTextScript>();
+			flavour.leadingText = Part("Leading", flavour.transform, Vector3.zero).AddComponent<TextMesh>();
+			flavour.trailingText = Part("Trailing", flavour.transform, new Vector3(0, -0.5f, 0)).AddComponent<TextMesh>();
+			GameObject cart = Part("Cart", screen.transform, new Vector3(3, -2, 0));
+			cart.AddComponent<Animator>();
+			cart.AddComponent<CartKnightScript>().bodyTargetName = "Body Slot";
+			Transform corpse = Effect("Corpse");
+			for (int i = 0; i < 5; i++)
+			{
+				var slot = Part("Body Slot", cart.transform, new Vector3(i * 0.3f, 0.5f, 0)).AddComponent<ObjSpawner>();
+				slot.objectTemplate = corpse;
+				slot.startAsActive = false;
+				slot.maxSpawned = 1;
+				slot.spawnDelay = 0;
+				slot.useThisObjectAsParent = true;
+			}
+			return screen;
+		});
+	}
+
+	// The last level: the credits. Walking into the trigger starts the finale: ghost knights in the knight's skin,
+	// crushers that speed up and slam, the fade, the call to action, and back to the menu.
+	public static CreditsFinale Credits()
+	{
+		Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 4));
+		Attributes(new Rect(-20, -5, 40, 20), 0, 0);
+		MainCamera(new Vector3(0, 5, -15)).AddComponent<CameraFocus>();
+		Controller();
+		var finale = new GameObject("Credits Finale").AddComponent<CreditsFinale>();
+		Transform ghost = Host.Prefab(() =>
+		{
+			var go = new GameObject("Ghost Knight");
+			go.layer = Player;
+			Transform rig = Child("KnightBiped", go.transform, Vector3.zero).transform;
+			foreach (string part in new[] { "KnightHead", "KnightArms", "KnightBody", "KnightFeet" })
+				Child(part, rig, Vector3.zero).AddComponent<SkinnedMeshRenderer>().enabled = false;
+			return go.transform;
+		});
+		finale.initialEntries = new[] { 4, 6 }.Select(x => new CreditsFinale.CreationEntry { prefab = ghost, spawnPoint = Marker("Ghost Point", new Vector3(x, 0, 0)) }).ToArray();
+		finale.upliftEntries = new[] { 8 }.Select(x => new CreditsFinale.CreationEntry { prefab = ghost, spawnPoint = Marker("Uplift Point", new Vector3(x, 0, 0)) }).ToArray();
+		finale.crushers = new[] { 4, 6, 8 }.Select(x =>
+		{
+			GameObject crusher = Block("Crusher", new Vector3(x, 6, 0), new Vector3(1.5f, 1, 2));
+			var controller = crusher.AddComponent<OldCrusherController>();
+			controller.crusherStyle = OldCrusherController.CrusherStyle.OncePerInput;
+			controller.restPoint = Marker("Crusher Rest", new Vector3(x, 6, 0)).gameObject;
+			controller.crushPoint = Marker("Crusher Floor", new Vector3(x, 0.5f, 0)).gameObject;
+			controller.impactEffect = Effect("Crush Dust");
+			return crusher.transform;
+		}).ToArray();
+		GameObject trigger = Block("Finale Trigger", new Vector3(0, 1, 0), new Vector3(1, 2, 4));
+		trigger.collider.isTrigger = true;
+		trigger.layer = IgnoreRaycast;
+		var start = trigger.AddComponent<TriggerController>();
+		start.triggeredObjects = new[] { finale.gameObject };
+		start.fireOnce = true;
+		Knight(new Vector3(-10, 0, 0));
+		return finale;
 	}
 }

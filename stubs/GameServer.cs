@@ -9,7 +9,7 @@ public static class GameServer
 {
 	public class Record
 	{
-		public string service;
+		public string service, answer;
 		public Dictionary<string, string> fields;
 		public string this[string key] { get { string v; return fields.TryGetValue(key, out v) ? v : null; } }
 	}
@@ -33,10 +33,10 @@ public static class GameServer
 		{
 			case "playthroughService.php":
 				records.Add(record);
-				return (nextId++).ToString();
+				return record.answer = (nextId++).ToString();
 			case "levelTimer.php":
 				records.Add(record);
-				return record["status"] == "start" ? (nextId++).ToString() : "";
+				return record.answer = record["status"] == "start" ? (nextId++).ToString() : "";
 			case "levelDeathLocation.php":
 			case "developmentDeath.php":
 			case "addToMailingList.php":

@@ -30,6 +30,7 @@ namespace UnityEngine
 			Debug.isDebugBuild = false;
 			Application.quitRequested = false;
 			Application.openedURLs.Clear();
+			cGUI.showingAnyGUI = false;
 			GameServer.records.Clear();
 		}
 

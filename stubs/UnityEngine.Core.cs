@@ -837,7 +837,8 @@ namespace UnityEngine
 				}
 		}
 		// As in Unity, an exception in one script's message is logged and the frame goes on.
-		static void Broadcast(string message) { foreach (Behaviour b in Running().ToArray()) if (!b.destroyed && b.enabled) Guarded(b, message); }
+		// A script made during this frame waits for its Start, at the next frame's beginning, before it gets any of them.
+		static void Broadcast(string message) { foreach (Behaviour b in Running().ToArray()) if (!b.destroyed && b.enabled && b.started) Guarded(b, message); }
 		static void Guarded(Behaviour b, string message)
 		{
 			try { Call(b, message); }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,7 +7,15 @@ using Xunit;
 // Every test starts from an empty engine: the engine stand-in is one process-wide world, as Unity's is.
 public abstract class GameTest
 {
-	protected GameTest() { Host.Reset(); }
+	protected GameTest()
+	{
+		Host.Reset();
+		for (int i = 0; i < controllerStatics.Length; i++) controllerStatics[i].SetValue(null, controllerStart[i]);
+	}
+	// MainController keeps the game's flow in statics (deaths, pause, fade...): each test starts them afresh, as a new player would.
+	static readonly System.Reflection.FieldInfo[] controllerStatics = typeof(MainController).GetFields(System.Reflection.BindingFlags.Static
+		| System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+	static readonly object[] controllerStart = controllerStatics.Select(f => f.GetValue(null)).ToArray();
 
 	// A component on an object outside the scene: it gets no messages, so its rules can be called alone.
 	protected static T Loose<T>() where T : Component { return Host.Prefab(() => new GameObject(typeof(T).Name).AddComponent<T>()); }

@@ -199,4 +199,17 @@ public class VisualTests : GameTest
 		Assert.Contains("Line (-5.0, 5.0, 0.0) (-5.0, -5.0, 0.0)", drawn);
 		Assert.Equal(8, drawn.Count);
 	}
+
+	[Fact] public void ViewDeathsFromDBDrawsTheDeathsOfItsLevel()
+	{
+		Host.AddLevel("Menu", () => { });
+		Host.AddLevel("Mine", () => new GameObject("DeathMap").AddComponent<ViewDeathsFromDB>());
+		Host.LoadLevel(1);
+		var dead = Loose<KnightDeaths>();
+		dead.transform.position = new Vector3(2.5f, -3, 0);
+		dead.SendDeathInformation().MoveNext();
+		Host.Frames(2);
+		Assert.Equal(new[] { "Sphere (2.5, -3.0, 0.0) 0.3" }, Host.DrawGizmos());
+		Assert.Equal(Color.magenta, Gizmos.color);
+	}
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using Boo.Lang.Runtime;
 
 [Serializable]
+[RequireComponent(typeof(AudioSource))]
 public class MainController : MonoBehaviour
 {
 	[NonSerialized]
@@ -736,6 +737,7 @@ public class MainController : MonoBehaviour
 
 	public static void PlayMusic()
 	{
+		transformObj.audio.Play();
 	}
 
 	public static void PlayMusic(string name)
