@@ -79,7 +79,8 @@ public static class Levels
 			corpse.AddComponent<AudioSource>();
 			var torso = corpse.AddComponent<Rigidbody>();
 			var controller = corpse.AddComponent<CorpseController>();
-			corpse.AddComponent<ElectricConductor>().enabled = false;
+			// on a child of its own: collision messages reach disabled scripts, and a conductor on the body electrocutes a knight touching it
+			Child("Conductor", corpse.transform, Vector3.zero).AddComponent<ElectricConductor>().enabled = false;
 			Transform rig = Child("KnightBiped", corpse.transform, Vector3.zero).transform;
 			Rig(rig);
 			GameObject collider = Child("BodyCollider", corpse.transform, new Vector3(0, 0.5f, 0));

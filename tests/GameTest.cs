@@ -45,4 +45,5 @@ public class Receiver : MonoBehaviour
 	public System.Collections.Generic.List<string> got = new System.Collections.Generic.List<string>();
 	void InputOn() { got.Add("On@" + Time.time.ToString("F2")); }
 	void InputOff() { got.Add("Off@" + Time.time.ToString("F2")); }
+	void Burn() { got.Add("Burn"); }
 }
