@@ -59,7 +59,41 @@ public static class Levels
 		return controller;
 	}
 
-	// Level 1: floor, a step, a ledge to cling to, a hanging ring, a balance log, the camera, the level's attributes.
+	// A floor button: its trigger is the space over the plate (Ignore Raycast, so the knight's casts pass it), a light, Press/UnPress animations.
+	public static ButtonTrigger Button(string name, Vector3 at, bool toggle, params GameObject[] targets)
+	{
+		GameObject plate = Block(name, at + new Vector3(0, 0.6f, 0), new Vector3(1.5f, 0.6f, 2));
+		plate.collider.isTrigger = true;
+		plate.layer = IgnoreRaycast;
+		plate.AddComponent<Animation>();
+		var button = plate.AddComponent<ButtonTrigger>();
+		button.attachedLight = new GameObject(name + " Light", typeof(Light));
+		button.attachedLight.transform.parent = plate.transform;
+		button.toggle = toggle;
+		button.triggeredObjects = targets;
+		return button;
+	}
+
+	// A moving platform (kinematic) whose spline runs through path, given from its center. The Spline goes on first:
+	// it takes its SplineNode children in its Awake, before MovingPlatform's Awake moves them out from under the platform.
+	public static MovingPlatform Platform(string name, Vector3 center, Vector3 size, MovingPlatform.PlatformStyle style, params Vector3[] path)
+	{
+		GameObject go = Block(name, center, size);
+		go.AddComponent<Spline>();
+		var platform = go.AddComponent<MovingPlatform>();
+		platform.rigidbody.isKinematic = true;
+		platform.style = style;
+		platform.traversalTime = 1;
+		foreach (Vector3 point in path)
+		{
+			Transform node = new GameObject(name + " Node", typeof(SplineNode)).transform;
+			node.parent = go.transform;
+			node.localPosition = point;
+		}
+		return platform;
+	}
+
+	// Level 1: floor, a step, a ledge to cling to, a hanging ring, a balance log, a button that lifts a gate, the camera, the level's attributes.
 	public static KnightController PlayLevel()
 	{
 		Block("Floor", new Vector3(20, -0.5f, 0), new Vector3(60, 1, 4));
@@ -75,6 +109,9 @@ public static class Levels
 		ring.AddComponent<Rigidbody>().isKinematic = true;
 		ring.AddComponent<HangableObject>().offset = new Vector3(0, -3, 0);
 		Block("Balance Log", new Vector3(32, 0.2f, 0), new Vector3(3, 0.4f, 2)).AddComponent<BalanceObject>();
+		MovingPlatform gate = Platform("Gate", new Vector3(42, 2, 0), new Vector3(1, 4, 4), MovingPlatform.PlatformStyle.Toggle, Vector3.zero, new Vector3(0, 4.5f, 0));
+		gate.initiallyActive = false;
+		Button("Gate Button", new Vector3(38, 0, 0), true, gate.gameObject);
 
 		var attributes = new GameObject("Level Attributes").AddComponent<LevelAttributes>();
 		attributes.gameObject.AddComponent<AudioSource>();

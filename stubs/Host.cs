@@ -30,6 +30,8 @@ namespace UnityEngine
 			Debug.isDebugBuild = false;
 			Application.quitRequested = false;
 			Application.openedURLs.Clear();
+			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+			RenderSettings.fogStartDistance = 0; RenderSettings.fogEndDistance = 300f;
 			GameServer.records.Clear();
 		}
 

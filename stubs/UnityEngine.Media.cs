@@ -279,8 +279,8 @@ namespace UnityEngine
 		public bool Play() { return Play(clip); }
 		public bool Play(string name)
 		{
-			foreach (AnimationState s in states) if (s.layer == this[name].layer) s.enabled = false;
 			AnimationState st = this[name];
+			foreach (AnimationState s in states) if (s.layer == st.layer) s.enabled = false;
 			st.enabled = true; st.time = 0; st.weight = 1;
 			played.Add(name);
 			return true;
