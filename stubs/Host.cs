@@ -31,6 +31,8 @@ namespace UnityEngine
 			Application.quitRequested = false;
 			Application.openedURLs.Clear();
 			cGUI.showingAnyGUI = false;
+			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+			RenderSettings.fogStartDistance = 0; RenderSettings.fogEndDistance = 300f;
 			GameServer.records.Clear();
 		}
 

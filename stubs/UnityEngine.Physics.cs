@@ -446,7 +446,7 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Vector3 n, surface;
 				float d = Distance(c, origin, out n, out surface) - radius, t = 0;
-				if (d < 0) continue;
+				if (d < 1e-4f) continue; // a shape the cast starts in or on is not hit
 				// March along the ray by the free distance until touching; the distance is convex, so once it grows the ray has passed.
 				for (int i = 0; i < 200 && t <= best; i++)
 				{
