@@ -853,7 +853,9 @@ namespace UnityEngine
 			Time.deltaTime = dt * Time.timeScale;
 			foreach (Behaviour b in Running().ToArray())
 				if (!b.started && !b.destroyed) { b.started = true; Guarded(b, "Start"); }
+			float frameStart = Time.time;
 			fixedAccumulator += Time.deltaTime;
+			// fixed steps keep their own pace: under a small timeScale they come every few frames
 			while (Time.timeScale > 0 && fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
@@ -864,7 +866,7 @@ namespace UnityEngine
 				inFixedStep = false;
 				RunCoroutines(1);
 			}
-			Time.time += fixedAccumulator - (fixedAccumulator = 0);
+			Time.time = frameStart + Time.deltaTime;
 			Broadcast("Update");
 			foreach (GameObject go in Live()) foreach (Animation a in go.GetComponents<Animation>()) if (a.enabled) a.Tick();
 			RunCoroutines(0);
