@@ -99,6 +99,17 @@ public static class Levels
 		});
 	}
 
+	// A spinning saw blade: a trigger while it runs, it plays its sound at a knight and dismembers what stays in it.
+	public static SawController Saw(Vector3 at)
+	{
+		var saw = new GameObject("Saw");
+		saw.transform.position = at;
+		saw.AddComponent<SphereCollider>().radius = 1.5f;
+		saw.AddComponent<AudioSource>().clip = new AudioClip { name = "Saw", length = 1 };
+		saw.AddComponent<DeathDismemberTrigger>();
+		return saw.AddComponent<SawController>();
+	}
+
 	// The roster of knights: a scroll that writes each new knight's name and crosses out the dead.
 	public static ScrollScript Roster()
 	{
@@ -111,10 +122,13 @@ public static class Levels
 		return scroll;
 	}
 
-	// Level 1: floor, a step, a ledge to cling to, a hanging ring, a balance log, the camera, the level's attributes.
+	// Level 1: floor, a step, a ledge to cling to, a hanging ring, a balance log, the camera, the level's attributes;
+	// left of the pit, a saw set in the end wall.
 	public static KnightController PlayLevel()
 	{
 		Block("Floor", new Vector3(20, -0.5f, 0), new Vector3(60, 1, 4)).AddComponent<CollisionSoundEffect>();
+		Block("End Wall", new Vector3(-10.5f, 4, 0), new Vector3(1, 10, 4));
+		Saw(new Vector3(-9.5f, 1.5f, 0));
 		GameObject pit = Block("Pit", new Vector3(-6, 1, 0), new Vector3(2, 2, 4));
 		pit.collider.isTrigger = true;
 		pit.layer = IgnoreRaycast;

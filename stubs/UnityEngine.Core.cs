@@ -73,9 +73,16 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
+		// A mesh, material or other asset is copied on its own; objects and components with their whole hierarchy.
+		public static Object Instantiate(Object original)
+		{
+			if (original is GameObject || original is Component) return Engine.Clone(original, null, null);
+			var copy = (Object)original.MemberwiseClone();
+			copy.name = original.name + "(Clone)";
+			return copy;
+		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 	}
 
 	static class RuntimeHelpers

@@ -435,6 +435,12 @@ namespace UnityEngine
 					var go = new GameObject(parts[0].Trim());
 					if (parts.Length > 1)
 						foreach (string type in parts[1].Split(',').Select(t => t.Trim()).Where(t => t.Length > 0)) go.AddComponent(type);
+					// missing art is blank: a skinned part has a mesh with no vertices and one plain material
+					foreach (SkinnedMeshRenderer r in go.GetComponents<SkinnedMeshRenderer>())
+					{
+						r.sharedMesh = new Mesh { name = go.name };
+						r.sharedMaterial = new Material((Shader)null) { name = go.name };
+					}
 					if (depth == 0) { root = go; go.name = name; }
 					else go.transform.parent = stack[depth - 1];
 					if (stack.Count > depth) stack.RemoveRange(depth, stack.Count - depth);

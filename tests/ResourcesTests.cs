@@ -37,14 +37,8 @@ public class ResourcesTests : GameTest
 		Assert.Equal("Weapon_SwordBase", knight.GetWeaponPrefab().name);
 
 		Transform rig = Rig();
-		try
-		{
-			// the plain prefab has no meshes: give the skin's parts their own, as the real one has
-			foreach (SkinnedMeshRenderer s in skin) s.sharedMesh = new Mesh { name = s.name };
-			KnightSwapping.GetNextKnight(rig, knight);
-			Assert.Equal(skin.Select(s => s.name), RigParts.Select(p => rig.Find(p).GetComponent<SkinnedMeshRenderer>().sharedMesh.name));
-		}
-		finally { foreach (SkinnedMeshRenderer s in skin) s.sharedMesh = null; }
+		KnightSwapping.GetNextKnight(rig, knight);
+		Assert.Equal(skin.Select(s => s.name), RigParts.Select(p => rig.Find(p).GetComponent<SkinnedMeshRenderer>().sharedMesh.name));
 
 		Transform dummy = rig.Find("KnightWeaponDummy");
 		Assert.Equal(1, dummy.childCount);
