@@ -351,9 +351,13 @@ namespace UnityEngine
 		static void Deliver(Collider self, string message, object arg)
 		{
 			if (self.destroyed) return;
-			Engine.Send(self.gameObject, message, arg);
-			Rigidbody r = self.attachedRigidbody;
-			if (r != null && r.gameObject != self.gameObject) Engine.Send(r.gameObject, message, arg);
+			try
+			{
+				Engine.Send(self.gameObject, message, arg);
+				Rigidbody r = self.attachedRigidbody;
+				if (r != null && r.gameObject != self.gameObject) Engine.Send(r.gameObject, message, arg);
+			}
+			catch (Exception e) { Debug.LogError(e); } // as in Unity, a script's exception is logged and the step goes on
 		}
 
 		// Signed distance from p to the collider's surface (negative inside), the outward normal there and the nearest surface point.

@@ -247,6 +247,7 @@ public class SwitchTests : GameTest
 		{
 			knight = Levels.PlayLevel();
 			Object.DestroyImmediate(GameObject.Find("Pit"));
+			Object.DestroyImmediate(GameObject.Find("Saw"));
 			knight.transform.position = knight.spawnPoint.position = new Vector3(-6.8f, 0, 0);
 			tall = IceCube(-8.3f, 1, 2);
 			low = IceCube(-4.8f, 1.8f, 1);
