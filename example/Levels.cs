@@ -52,6 +52,7 @@ public static class Levels
 		foreach (float x in new[] { -0.2f, 0.2f })
 		{
 			GameObject foot = Child("Foot", rig, new Vector3(x, 0.1f, 0));
+			foot.layer = IgnoreRaycast;	// a foot is not the knight to the triggers it enters
 			var trigger = foot.AddComponent<SphereCollider>();
 			trigger.isTrigger = true;
 			trigger.radius = 0.15f;
@@ -76,6 +77,7 @@ public static class Levels
 			int body = LayerMask.NameToLayer("Body");
 			var corpse = new GameObject("Corpse");
 			corpse.layer = body;
+			corpse.tag = "Bodies";
 			corpse.AddComponent<AudioSource>();
 			var torso = corpse.AddComponent<Rigidbody>();
 			var controller = corpse.AddComponent<CorpseController>();

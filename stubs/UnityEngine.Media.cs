@@ -279,19 +279,25 @@ namespace UnityEngine
 		public bool Play() { return Play(clip); }
 		public bool Play(string name)
 		{
-			foreach (AnimationState s in states) if (s.layer == this[name].layer) s.enabled = false;
 			AnimationState st = this[name];
+			foreach (AnimationState s in states) if (s.layer == st.layer) s.enabled = false;
 			st.enabled = true; st.time = 0; st.weight = 1;
 			played.Add(name);
 			return true;
 		}
-		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
+		public void Stop() { queued.Clear(); foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
 		public void Stop(string name) { this[name].enabled = false; this[name].time = 0; }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
-		public void CrossFadeQueued(string name) { Play(name); }
-		public void CrossFadeQueued(string name, float fadeLength) { Play(name); }
-		internal void Tick() { foreach (AnimationState s in states) if (s.enabled) s.time += Time.deltaTime * s.speed; }
+		// A queued clip starts once all the others have stopped playing.
+		readonly List<string> queued = new List<string>();
+		public void CrossFadeQueued(string name) { queued.Add(name); }
+		public void CrossFadeQueued(string name, float fadeLength) { queued.Add(name); }
+		internal void Tick()
+		{
+			foreach (AnimationState s in states) if (s.enabled) s.time += Time.deltaTime * s.speed;
+			if (queued.Count > 0 && !isPlaying) { Play(queued[0]); queued.RemoveAt(0); }
+		}
 	}
 
 	public struct AnimatorStateInfo

@@ -172,7 +172,7 @@ public partial class DragonController : Controller
 	public virtual IEnumerator TriggerStageOutputs(int currentStage)
 	{
 
-		for (; currentStage < stageSettings.Length; currentStage++)
+		if (currentStage < stageSettings.Length)
 		{
 			if (stageSettings[currentStage].delay > 2)
 			{
