@@ -28,6 +28,7 @@ namespace UnityEngine
 			AudioSource.played.Clear();
 			Debug.logs.Clear();
 			Debug.isDebugBuild = false;
+			Random.Restart();
 			Application.quitRequested = false;
 			Application.openedURLs.Clear();
 			cGUI.showingAnyGUI = false;

@@ -409,7 +409,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		// Fixed seed so that runs repeat exactly.
-		static readonly System.Random rng = new System.Random(12345);
+		static System.Random rng = new System.Random(12345);
+		internal static void Restart() { rng = new System.Random(12345); }
 
 		// 0..1, both ends included.
 		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
