@@ -14,6 +14,15 @@ public static class Levels
 		return go;
 	}
 
+	// A trigger zone, on Ignore Raycast so the knight's ground and wall casts pass through it.
+	public static GameObject Zone(string name, Vector3 center, Vector3 size)
+	{
+		GameObject zone = Block(name, center, size);
+		zone.collider.isTrigger = true;
+		zone.layer = IgnoreRaycast;
+		return zone;
+	}
+
 	// An effect prefab: a plain object that its instances stand for.
 	public static Transform Effect(string name) { return Host.Prefab(() => new GameObject(name).transform); }
 
@@ -127,9 +136,7 @@ public static class Levels
 	// A floor button: its trigger is the space over the plate (Ignore Raycast, so the knight's casts pass it), a light, Press/UnPress animations.
 	public static ButtonTrigger Button(string name, Vector3 at, bool toggle, params GameObject[] targets)
 	{
-		GameObject plate = Block(name, at + new Vector3(0, 0.6f, 0), new Vector3(1.5f, 0.6f, 2));
-		plate.collider.isTrigger = true;
-		plate.layer = IgnoreRaycast;
+		GameObject plate = Zone(name, at + new Vector3(0, 0.6f, 0), new Vector3(1.5f, 0.6f, 2));
 		plate.AddComponent<Animation>();
 		var button = plate.AddComponent<ButtonTrigger>();
 		button.attachedLight = new GameObject(name + " Light", typeof(Light));
@@ -165,26 +172,18 @@ public static class Levels
 		Block("Floor", new Vector3(20, -0.5f, 0), new Vector3(60, 1, 4)).AddComponent<CollisionSoundEffect>();
 		Block("End Wall", new Vector3(-10.5f, 4, 0), new Vector3(1, 10, 4));
 		Saw(new Vector3(-9.5f, 1.5f, 0));
-		GameObject pit = Block("Pit", new Vector3(-6, 1, 0), new Vector3(2, 2, 4));
-		pit.collider.isTrigger = true;
-		pit.layer = IgnoreRaycast;
+		GameObject pit = Zone("Pit", new Vector3(-6, 1, 0), new Vector3(2, 2, 4));
 		pit.AddComponent<DeathLeaveBodyTrigger>();
-		GameObject checkpoint = Block("Checkpoint", new Vector3(38, 1, 0), new Vector3(1, 2, 4));
-		checkpoint.collider.isTrigger = true;
-		checkpoint.layer = IgnoreRaycast;
+		GameObject checkpoint = Zone("Checkpoint", new Vector3(38, 1, 0), new Vector3(1, 2, 4));
 		checkpoint.AddComponent<AudioSource>();
 		new GameObject("PedestalRays").transform.parent = checkpoint.transform;
 		checkpoint.AddComponent<Checkpoint>();
 		Roster();
 		Block("Step", new Vector3(8, 0.2f, 0), new Vector3(4, 0.4f, 4));
 		Block("Ledge", new Vector3(17, 3, 0), new Vector3(2, 1, 4));
-		GameObject cling = Block("Cling Point", new Vector3(16, 3.5f, 0), new Vector3(1, 1, 1));
-		cling.collider.isTrigger = true;
-		cling.layer = IgnoreRaycast;
+		GameObject cling = Zone("Cling Point", new Vector3(16, 3.5f, 0), new Vector3(1, 1, 1));
 		cling.AddComponent<ClingableObject>();
-		GameObject ring = Block("Hang Ring", new Vector3(24, 5, 0), new Vector3(1, 3, 1));
-		ring.collider.isTrigger = true;
-		ring.layer = IgnoreRaycast;
+		GameObject ring = Zone("Hang Ring", new Vector3(24, 5, 0), new Vector3(1, 3, 1));
 		ring.AddComponent<Rigidbody>().isKinematic = true;
 		ring.AddComponent<HangableObject>().offset = new Vector3(0, -3, 0);
 		Block("Balance Log", new Vector3(32, 0.2f, 0), new Vector3(6, 0.4f, 2)).AddComponent<BalanceObject>();
@@ -292,9 +291,7 @@ public static class Levels
 	// The goal of level 1: NextLevelLoader's trigger, which opens the victory screen.
 	public static NextLevelLoader Goal(Vector3 at)
 	{
-		GameObject goal = Block("Goal", at, new Vector3(2, 4, 4));
-		goal.collider.isTrigger = true;
-		goal.layer = IgnoreRaycast;
+		GameObject goal = Zone("Goal", at, new Vector3(2, 4, 4));
 		goal.AddComponent<AudioSource>().clip = new AudioClip { name = "Fanfare", length = 2 };
 		var loader = goal.AddComponent<NextLevelLoader>();
 		loader.grabEffect = Effect("Grab Effect");
@@ -372,9 +369,7 @@ public static class Levels
 			controller.impactEffect = Effect("Crush Dust");
 			return crusher.transform;
 		}).ToArray();
-		GameObject trigger = Block("Finale Trigger", new Vector3(0, 1, 0), new Vector3(1, 2, 4));
-		trigger.collider.isTrigger = true;
-		trigger.layer = IgnoreRaycast;
+		GameObject trigger = Zone("Finale Trigger", new Vector3(0, 1, 0), new Vector3(1, 2, 4));
 		var start = trigger.AddComponent<TriggerController>();
 		start.triggeredObjects = new[] { finale.gameObject };
 		start.fireOnce = true;

@@ -9,13 +9,6 @@ using Object = UnityEngine.Object;
 public class BossTests : GameTest
 {
 	static GameObject Thing(string name, Vector3 at, params Type[] types) { var go = new GameObject(name, types); go.transform.position = at; return go; }
-	static GameObject Trigger(string name, Vector3 at, Vector3 size)
-	{
-		GameObject go = Levels.Block(name, at, size);
-		go.collider.isTrigger = true;
-		go.layer = Levels.IgnoreRaycast;
-		return go;
-	}
 	static bool Made(string name) { return GameObject.Find(name + "(Clone)") != null; }
 	static GameObject Fx(string name) { return Levels.Effect(name).gameObject; }
 	static Transform[] All(string name) { return Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == name).ToArray(); }
@@ -56,7 +49,7 @@ public class BossTests : GameTest
 	// Level 7's dragon at x 40: its cloud (a trigger), jaw, belly, spines over the spawn point; stages: a delay, an output.
 	static DragonController Dragon(params object[] stages)
 	{
-		GameObject go = Trigger("Dragon", new Vector3(40, 1, 0), new Vector3(4, 2, 4));
+		GameObject go = Levels.Zone("Dragon", new Vector3(40, 1, 0), new Vector3(4, 2, 4));
 		go.AddComponent<Animation>();
 		var animation = go.AddComponent<DragonAnimation>();
 		animation.landingEffect = Levels.Effect("Dust");
@@ -102,7 +95,7 @@ public class BossTests : GameTest
 		GameObject wall = null;
 		Host.Build(() =>
 		{
-			GameObject go = Trigger("Cannon", new Vector3(4, 1, 0), new Vector3(1, 2, 4));
+			GameObject go = Levels.Zone("Cannon", new Vector3(4, 1, 0), new Vector3(1, 2, 4));
 			go.AddComponent<Animator>();
 			go.AddComponent<AudioSource>().clip = new AudioClip { name = "Boom" };
 			cannon = go.AddComponent<Cannon>();
@@ -188,7 +181,7 @@ public class BossTests : GameTest
 			rock.transform.parent = collapse.transform;
 			dragon = Dragon(0.5f, outputs[0], 0.5f, outputs[1], 2.5f, collapse, 0.5f, outputs[2]);
 			gem = Thing("Gem", new Vector3(40, 3, 0), typeof(EatableObject));
-			var intro = Trigger("Intro", new Vector3(3, 1, 0), new Vector3(1, 2, 4)).AddComponent<Lvl7Intro>();
+			var intro = Levels.Zone("Intro", new Vector3(3, 1, 0), new Vector3(1, 2, 4)).AddComponent<Lvl7Intro>();
 			intro.knight = k.transform;
 			intro.dragon = dragon.transform;
 			intro.gem = gem.transform;
@@ -257,7 +250,7 @@ public class BossTests : GameTest
 			npc = Thing("NPC", new Vector3(2, 0, 3), typeof(Animation), typeof(NPCController), typeof(NPCAnimation)).GetComponent<NPCController>();
 			new GameObject("KnightWeaponDummy").transform.parent = npc.transform;
 			Set(npc, "speechBubble", Host.Prefab(() => new GameObject("Bubble", typeof(MeshRenderer)).transform));
-			GameObject a = Trigger("Trigger A", new Vector3(3, 1, 0), new Vector3(1, 2, 4)), b = Trigger("Trigger B", new Vector3(5, 1, 0), new Vector3(1, 2, 4));
+			GameObject a = Levels.Zone("Trigger A", new Vector3(3, 1, 0), new Vector3(1, 2, 4)), b = Levels.Zone("Trigger B", new Vector3(5, 1, 0), new Vector3(1, 2, 4));
 			var move = a.AddComponent<MoveTrigger>();
 			move.npc = npc.gameObject;
 			move.locations = new[] { Thing("Location", new Vector3(12, 0, 3)) };
@@ -311,7 +304,7 @@ public class BossTests : GameTest
 		{
 			right = widget(5);
 			left = widget(-2);
-			Trigger("Blades", new Vector3(-3, 4, 0), new Vector3(1, 4, 4)).AddComponent<DeathLeaveBodyTrigger>();
+			Levels.Zone("Blades", new Vector3(-3, 4, 0), new Vector3(1, 4, 4)).AddComponent<DeathLeaveBodyTrigger>();
 		});
 		Animator animator = right.GetComponent<Animator>();
 		KnightDeaths deaths = knight.GetComponent<KnightDeaths>();

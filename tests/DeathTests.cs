@@ -5,7 +5,6 @@ using Xunit;
 public class DeathTests : GameTest
 {
 	static Transform LastCorpse() { return Object.FindObjectsOfType(typeof(CorpseController)).Cast<CorpseController>().Last().transform; }
-	static void Respawn() { Host.Tap(KeyCode.Space); Host.Frames(5); }
 
 	[Fact]
 	public void ADeathCountsSoundsDisarmsAndJumpRespawnsANewKnightAtTheSpawnPoint()

@@ -30,6 +30,9 @@ public abstract class GameTest
 		return knight;
 	}
 
+	// The dead knight's player presses Jump, and the next knight comes.
+	protected static void Respawn() { Host.Tap(KeyCode.Space); Host.Frames(5); }
+
 	// Holds a key for as many frames as it takes until the condition holds (at most max).
 	protected static void HoldUntil(KeyCode key, System.Func<bool> done, int max = 500)
 	{

@@ -16,12 +16,8 @@ public class TrapTests : GameTest
 	// A trigger across the floor, as the level's pit is.
 	static GameObject Zone(string name, float x)
 	{
-		GameObject zone = Levels.Block(name, new Vector3(x, 1, 0), new Vector3(1, 2, 4));
-		zone.collider.isTrigger = true;
-		zone.layer = Levels.IgnoreRaycast;
-		return zone;
+		return Levels.Zone(name, new Vector3(x, 1, 0), new Vector3(1, 2, 4));
 	}
-	static void Respawn() { Host.Tap(KeyCode.Space); Host.Frames(5); }
 
 	[Fact]
 	public void TheLevelsSawSpinsStopsOnInputAndKillsTheKnightThatJumpsThePitIntoIt()
