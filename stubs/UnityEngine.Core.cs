@@ -12,7 +12,6 @@ namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
-	public enum HideFlags { None }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
@@ -33,8 +32,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string objName = "";
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-		public HideFlags hideFlags;
-		public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
@@ -93,7 +90,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		internal List<Component> components = new List<Component>();
-		internal bool activeSelfFlag = true, keepOnLoad, inScene, awoken;
+		internal bool activeSelfFlag = true, keepOnLoad, inScene;
 		public int layer;
 		string tagName = "Untagged";
 		public string tag { get { return tagName; } set { tagName = value; } }
@@ -113,7 +110,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
-		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy { get { return activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
@@ -123,10 +119,6 @@ namespace UnityEngine
 			activeSelfFlag = value;
 			if (!was && activeInHierarchy) Engine.Activate(this);
 			else if (was && !activeInHierarchy) Engine.Deactivate(this);
-		}
-		public void SetActiveRecursively(bool value)
-		{
-			foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value);
 		}
 		public bool CompareTag(string t) { return tagName == t; }
 
@@ -296,12 +288,11 @@ namespace UnityEngine
 		internal object wait;
 		internal float resumeAt;
 		internal int steppedFrame = -1;
-		internal string methodName;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -309,11 +300,7 @@ namespace UnityEngine
 			MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true;
+			return Engine.StartCoroutine(this, routine);
 		}
 		public void StopAllCoroutines()
 		{
@@ -356,7 +343,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
-		public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentT) if (t == other) return true; return false; }
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -367,7 +353,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		public Vector3 position
 		{
@@ -421,8 +406,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 		public void RotateAround(Vector3 axis, float angleRadians) { RotateAround(position, axis, angleRadians * Mathf.Rad2Deg); }
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
 	}
 
 	public static class Time
@@ -432,7 +415,6 @@ namespace UnityEngine
 		internal static float levelLoadTime;
 		public static int frameCount;
 		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		public static float fixedTime { get { return time; } }
 	}
 
 	public static class Debug
@@ -450,8 +432,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	public static class PlayerPrefs
@@ -460,8 +440,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static string GetString(string key) { object v; return values.TryGetValue(key, out v) ? v as string ?? "" : ""; }
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static int GetInt(string key) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : 0; }
 		public static void DeleteAll() { values.Clear(); }
 	}
 
@@ -495,7 +473,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		// Unity's key names: "a", "1", "f9", "left", "return", "space", "left shift", "[1]"...
 		public static KeyCode KeyFromName(string name)
@@ -535,7 +512,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
 		internal static int loadedLevel = -1, pendingLevel = -1;
-		internal static bool buildingPrefab, deferAwake, inFixedStep;
+		internal static bool buildingPrefab, deferAwake;
 		static float fixedAccumulator;
 
 		internal static IEnumerable<GameObject> Live() { return scene.Where(g => !g.destroyed && g.activeInHierarchy).ToArray(); }
@@ -586,7 +563,7 @@ namespace UnityEngine
 			object result;
 			try { result = m.Invoke(c, args); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
-			if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, name);
+			if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
 			return true;
 		}
 		internal static bool Send(GameObject go, string name, object value)
@@ -793,9 +770,9 @@ namespace UnityEngine
 		}
 
 		// Coroutines: the first step runs at once, then each yield waits for what it names.
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var co = new Coroutine { routine = routine, owner = owner, methodName = name };
+			var co = new Coroutine { routine = routine, owner = owner };
 			coroutines.Add(co);
 			Step(co);
 			return co;
@@ -809,7 +786,7 @@ namespace UnityEngine
 			if (!more) { co.done = true; return; }
 			co.wait = co.routine.Current;
 			if (co.wait is WaitForSeconds) co.resumeAt = Time.time + ((WaitForSeconds)co.wait).seconds;
-			else if (co.wait is IEnumerator) co.wait = StartCoroutine(co.owner, (IEnumerator)co.wait, null);
+			else if (co.wait is IEnumerator) co.wait = StartCoroutine(co.owner, (IEnumerator)co.wait);
 		}
 		// phase: 0 after Update, 1 after a fixed step, 2 at the end of the frame
 		static void RunCoroutines(int phase)
@@ -867,10 +844,8 @@ namespace UnityEngine
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Time.time += Time.fixedDeltaTime;
-				inFixedStep = true;
 				Broadcast("FixedUpdate");
 				Physics.Step();
-				inFixedStep = false;
 				RunCoroutines(1);
 			}
 			Time.time = frameStart + Time.deltaTime;

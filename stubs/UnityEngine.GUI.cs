@@ -82,6 +82,5 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 		public static void SetNextControlName(string name) { nextName = name; }
 		public static void FocusControl(string name) { focused = name; }
-		public static string GetNameOfFocusedControl() { return focused; }
 	}
 }

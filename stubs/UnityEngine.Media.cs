@@ -19,7 +19,7 @@ namespace UnityEngine
 	{
 		public static readonly List<AudioClip> played = new List<AudioClip>();
 		public AudioClip clip;
-		public bool loop, playOnAwake = true;
+		public bool loop;
 		public float volume = 1f, minDistance = 1f, maxDistance = 500f, panLevel = 1f, pitch = 1f;
 		public int priority = 128;
 		public AudioRolloffMode rolloffMode;
@@ -56,21 +56,19 @@ namespace UnityEngine
 	{
 		public Shader shader;
 		public Color color = Color.white;
-		public Texture mainTexture;
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		internal readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>(), scales = new Dictionary<string, Vector2>();
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; color = source.color; mainTexture = source.mainTexture;
+			name = source.name; shader = source.shader; color = source.color;
 			foreach (var p in source.floats) floats[p.Key] = p.Value;
 			foreach (var p in source.colors) colors[p.Key] = p.Value;
 			foreach (var p in source.offsets) offsets[p.Key] = p.Value;
 			foreach (var p in source.scales) scales[p.Key] = p.Value;
 		}
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public void SetFloat(string prop, float value) { floats[prop] = value; }
 		public float GetFloat(string prop) { float v; return floats.TryGetValue(prop, out v) ? v : 0f; }
 		public void SetColor(string prop, Color value) { colors[prop] = value; if (prop == "_Color") color = value; }
@@ -175,12 +173,10 @@ namespace UnityEngine
 		public static bool fog;
 	}
 
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
 		public float intensity = 1f, range = 10f;
-		public LightType type = LightType.Point;
 	}
 
 	public class Camera : Behaviour
@@ -215,9 +211,7 @@ namespace UnityEngine
 		float agedAt = Time.time;
 		public bool playing = true;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public int particleCount { get { return Alive.Length; } }
-		public int maxParticles = 1000;
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 		public void Emit(int count) { SetParticles(Alive.Concat(Enumerable.Repeat(new Particle { position = transform.position, lifetime = 1, startLifetime = 1 }, count)).ToArray(), particles.Length + count); }
@@ -316,7 +310,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
 		// No controller asset: the host says which state is current, as Unity's Play(stateName) would.
 		public void Play(string stateName) { Play(stateName, ""); }
 		public void Play(string stateName, string tag) { state = stateName; stateTag = tag; }
