@@ -36,6 +36,7 @@ public class FlowTests : GameTest
 		Assert.Contains(Host.Screen, e => e.kind == "Label" && e.text == ((TextAsset)Resources.Load("README")).text);
 		Assert.Equal(new[] { "Decline", "Accept" }, Buttons());
 		Assert.Empty(Host.Played);
+		Assert.Equal(1f, GUI.color.a);
 		Host.Click("Accept");
 		Host.Frames(1);
 		Assert.True(PlayerPrefs.HasKey("licenseAccepted"));
@@ -59,6 +60,8 @@ public class FlowTests : GameTest
 		Assert.Equal(0, Application.loadedLevel);
 		Host.Seconds(0.1f);
 		Assert.Equal(1, Application.loadedLevel);
+		Host.Seconds(1);
+		Assert.Equal(0f, GUI.color.a);
 		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Error"));
 	}
 
@@ -76,11 +79,13 @@ public class FlowTests : GameTest
 		Game(true, 0);
 		Key(KeyCode.Space);
 		Assert.Equal(new[] { "Start New Game", "Select Level", "Configuration", "Quit" }, Buttons());
-		Host.Click("Select Level");
-		Host.Frames(2);
+		Key(KeyCode.DownArrow);
+		Key(KeyCode.Return);
+		Host.Seconds(1);
 		Assert.Equal(new[] { "Level 1" }, Buttons());
-		Host.Click("Level 1");
-		Host.Frames(2);
+		Assert.Equal("Level#1", Host.Focused);
+		Assert.Empty(Host.Logs);
+		Key(KeyCode.Return);
 		Assert.Equal(1, Application.loadedLevel);
 	}
 
@@ -110,6 +115,15 @@ public class FlowTests : GameTest
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.NotSame(knight, Object.FindObjectOfType<KnightController>());
 		Assert.Equal(1f, Time.timeScale);
+		Object.FindObjectOfType<KnightController>().SendMessage("OnDeath");
+		Host.Seconds(1);
+		Assert.Equal(0f, GUI.color.a);
+		Assert.True(Shows("Jump to Respawn"));
+		Key(KeyCode.P);
+		Host.Click("Main Menu");
+		Host.Frames(2);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.False(Shows("Jump to Respawn"));
 	}
 
 	[Fact] public void TheGoalCompletesTheLevelAndTheVictoryScreenCountsTheDeathsThenOffersTheNextLevel()
@@ -147,6 +161,8 @@ public class FlowTests : GameTest
 		Host.Frames(2);
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(0, MainController.deathsInLevel);
+		Host.Seconds(1);
+		Assert.Equal(0f, GUI.color.a);
 	}
 
 	[Fact] public void TheCallToActionPostsOnlyAGoodEmailAndCloses()
@@ -212,10 +228,10 @@ public class FlowTests : GameTest
 		Assert.InRange(Host.Screen.First(e => e.kind == "Texture").rect.height, 127f, 128f);
 		Key(KeyCode.F);
 		Host.Seconds(1);
-		Assert.Equal(0f, GUI.color.a);
+		Assert.Equal(1f, GUI.color.a);
 		Key(KeyCode.F);
 		Host.Seconds(1);
-		Assert.Equal(1f, GUI.color.a);
+		Assert.Equal(0f, GUI.color.a);
 		Key(KeyCode.K);
 		Assert.Equal(2, Application.loadedLevel);
 		Key(KeyCode.J);

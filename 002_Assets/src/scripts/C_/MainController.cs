@@ -721,6 +721,7 @@ public class MainController : MonoBehaviour
 		Application.LoadLevel(level);
 		completed = false;
 		showVictoryMenu = false;
+		showRespawn = false;
 		timerRunning = true;
 		deathsInLevel = 0;
 		timeSpentInLevel = 0;

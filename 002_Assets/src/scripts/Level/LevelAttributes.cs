@@ -20,11 +20,13 @@ public class LevelAttributes : MonoBehaviour {
 		return bounds;
 	}
 	
-	//hand the pars to the main controller and start the level timer
+	//hand the pars to the main controller, start the level timer and fade the level in (the intro fades in itself)
 	public void Start () {
 		MainController mainController = MainController.GetInstance();
 		if (!mainController) return;
 		mainController.SetPars(parDeaths, parTime);
 		mainController.StartCoroutine(mainController.StartLevel());
+		if (Application.loadedLevel != 0)
+			mainController.StartCoroutine(MainController.FadeIn());
 	}
 }

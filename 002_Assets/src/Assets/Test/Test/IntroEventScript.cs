@@ -242,6 +242,7 @@ public class IntroEventScript : MonoBehaviour
 
         displayMenu = false;
         displayLevelSelect = true;
+        selectedIndex = 0;
     }
 
     public virtual void VisitSite()
