@@ -96,6 +96,7 @@ public static class Levels
 			Rig(rig);
 			GameObject collider = Child("BodyCollider", corpse.transform, new Vector3(0, 0.5f, 0));
 			collider.AddComponent<BoxCollider>().size = new Vector3(1, 1, 1);
+			collider.AddComponent<CorpseChildMessageHandler>().parent = corpse.transform;
 			GameObject cling = Child("ClingPoint", corpse.transform, new Vector3(0, 1, 0));
 			cling.AddComponent<SphereCollider>().isTrigger = true;
 			cling.AddComponent<ClingableObject>();
@@ -207,6 +208,7 @@ public static class Levels
 	}
 
 	// The main controller, as a level opened on its own carries it; the one kept from an earlier level stays alone.
+	// It carries TakeScreenshot, so F9 works in every level it lives through.
 	public static MainController Controller()
 	{
 		var found = (MainController)Object.FindObjectOfType(typeof(MainController));
@@ -214,6 +216,7 @@ public static class Levels
 		var controller = new GameObject("Main Controller").AddComponent<MainController>();
 		controller.audio.clip = new AudioClip { name = "Music", length = 120 };
 		controller.audio.loop = true;
+		controller.gameObject.AddComponent<TakeScreenshot>();
 		return controller;
 	}
 
@@ -252,13 +255,14 @@ public static class Levels
 	}
 
 	// Level 0: the intro. Two knights look on as a body falls, the flamethrower fires, the title lights up, dust flies;
-	// then the menu. IntroEventScript, started first, makes the main controller that the level lacks.
+	// then the menu. The level carries the main controller with its music, as the others do; IntroEventScript finds it.
 	public static IntroEventScript Intro()
 	{
 		var intro = new GameObject("Intro Event").AddComponent<IntroEventScript>();
 		Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(30, 1, 4));
 		LevelAttributes attributes = Attributes(new Rect(-15, -5, 30, 20), 0, 0);
 		MainCamera(new Vector3(0, 3, -12)).AddComponent<CameraScrolling>();
+		Controller();
 		intro.levelAttributes = attributes.transform;
 		intro.knight1 = Marker("Knight 1", new Vector3(-4, 0, 0));
 		intro.knight2 = Marker("Knight 2", new Vector3(4, 0, 0));

@@ -11,9 +11,12 @@ public class CoreTests : GameTest
 		Directory.SetCurrentDirectory(dir);
 		try
 		{
-			Host.Build(() => new GameObject("Shooter").AddComponent<TakeScreenshot>());
+			Host.AddLevel("Intro", () => Levels.Intro());
+			Host.AddLevel("Level 1", () => Levels.PlayLevel());
+			Host.LoadLevel(0);
 			File.WriteAllText("screenshot1.png", "");
 			Host.Tap(KeyCode.F9);
+			Host.LoadLevel(1);
 			Host.Tap(KeyCode.F9);
 			Assert.True(new FileInfo("screenshot2.png").Length > 0);
 			Assert.True(File.Exists("screenshot3.png"));

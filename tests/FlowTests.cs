@@ -78,6 +78,9 @@ public class FlowTests : GameTest
 	{
 		Game(true, 0);
 		Key(KeyCode.Space);
+		Key(KeyCode.M);
+		Assert.True(MainController.GetInstance().audio.isPlaying);
+		Assert.Equal("Music", MainController.GetInstance().audio.clip.name);
 		Assert.Equal(new[] { "Start New Game", "Select Level", "Configuration", "Quit" }, Buttons());
 		Key(KeyCode.DownArrow);
 		Key(KeyCode.Return);

@@ -145,6 +145,19 @@ public class TrapTests : GameTest
 		Host.Frames(2);
 		Assert.All(corpses, c => Assert.Null(c.GetAttachedTo()));
 		Assert.All(corpses, c => Assert.DoesNotContain(c.GetComponentsInChildren<HingeJoint>(), j => j.connectedBody == spike.rigidbody));
+		foreach (CorpseController c in corpses) Object.Destroy(c.gameObject);
+		spike.InputOn();
+		Respawn();
+		Host.Played.Clear();
+		knight.transform.position = spike.transform.position + new Vector3(0, 3, 0);
+		knight.SendMessage("OnDeathLeaveBody");
+		Host.Seconds(1);
+		CorpseController dropped = Object.FindObjectsOfType(typeof(CorpseController)).Cast<CorpseController>().Single(c => !corpses.Contains(c));
+		Assert.Equal(spike.rigidbody, dropped.GetAttachedTo());
+		Assert.Contains(Host.Played, c => c.name == "Impale");
+		spike.InputOff();
+		Host.Frames(2);
+		Assert.Null(dropped.GetAttachedTo());
 	}
 
 	[Fact]
