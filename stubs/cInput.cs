@@ -1,15 +1,16 @@
 // Stand-in for the asset-store package cInput (named, rebindable key bindings and axes built from them)
 // and its configuration menu cGUI. Only the members the game calls; keys resolve to UnityEngine.KeyCode
-// and are read from UnityEngine.Input. cGUI draws nothing: it only tracks whether its menu is showing.
+// and are read from UnityEngine.Input. cGUI's menu, while it shows, plainly lists the bindings and a Close button.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class cInput
 {
     public static bool allowDuplicates;
 
-    private static readonly Dictionary<string, KeyCode[]> keys = new Dictionary<string, KeyCode[]>();
+    internal static readonly Dictionary<string, KeyCode[]> keys = new Dictionary<string, KeyCode[]>();
     private static readonly Dictionary<string, string[]> axes = new Dictionary<string, string[]>();
 
     public static void SetKey(string name, string primary) => SetKey(name, primary, "None");
@@ -65,6 +66,33 @@ public static class cGUI
 {
     public static GUISkin cSkin;
     public static bool showingAnyGUI;
+    private static cGUIMenu menu;
 
-    public static void ToggleGUI() => showingAnyGUI = !showingAnyGUI;
+    // The menu draws from a hidden object of its own that lives through level loads.
+    public static void ToggleGUI()
+    {
+        showingAnyGUI = !showingAnyGUI;
+        if (showingAnyGUI && !menu)
+        {
+            var go = new GameObject("cGUI");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            menu = go.AddComponent<cGUIMenu>();
+        }
+    }
+}
+
+public class cGUIMenu : MonoBehaviour
+{
+    private void OnGUI()
+    {
+        if (!cGUI.showingAnyGUI) return;
+        int y = 50;
+        foreach (KeyValuePair<string, KeyCode[]> binding in cInput.keys)
+        {
+            GUI.Label(new Rect(Screen.width / 2 - 150, y, 300, 30), binding.Key + ": " + string.Join(" / ", binding.Value.Where(k => k != KeyCode.None)));
+            y += 30;
+        }
+        if (GUI.Button(new Rect(Screen.width / 2 - 50, y + 10, 100, 30), "Close"))
+            cGUI.ToggleGUI();
+    }
 }

@@ -49,6 +49,13 @@ public class FlowTests : GameTest
 		Assert.Equal(new[] { "falling_scream_intro", "knight_chuckle", "knight_hey", "knight_huh1", "knight_surprise", "knight_wince", "Level Music", "crush_thump" }.OrderBy(n => n),
 			Host.Played.Select(c => c.name).OrderBy(n => n));
 		Assert.Equal(new[] { "Start New Game", "Visit Website", "Configuration", "Quit" }, Buttons());
+		Host.Click("Configuration");
+		Host.Frames(2);
+		Assert.Equal(new[] { "Close" }, Buttons());
+		Assert.True(Shows("Jump: Space / Z") && Shows("Left: A / LeftArrow"));
+		Host.Click("Close");
+		Host.Frames(2);
+		Assert.Equal(new[] { "Start New Game", "Visit Website", "Configuration", "Quit" }, Buttons());
 		Assert.Equal("StartNew", Host.Focused);
 		Key(KeyCode.DownArrow);
 		Assert.Equal("VisitSite", Host.Focused);

@@ -40,6 +40,19 @@ public class PhysicsTests : GameTest
 		});
 	}
 
+	// The intro drops its body with a rotation given as four raw numbers: a transform keeps it as a unit quaternion.
+	[Fact]
+	public void TheIntrosFallingBodyLandsOnTheFloorAndLiesThere()
+	{
+		Host.AddLevel("Intro", () => Levels.Intro());
+		Host.LoadLevel(0);
+		Host.Frames(1);
+		Host.Click("Accept");
+		Host.Seconds(3);
+		Transform body = GameObject.Find("Falling Body(Clone)").transform;
+		for (int i = 0; i < 4; i++, Host.Seconds(1)) Assert.InRange(body.position.y, 0f, 1.5f);
+	}
+
 	[Fact]
 	public void KnightWalkingThroughATriggerZoneSwitchesItsTargetOnAndOff()
 	{
