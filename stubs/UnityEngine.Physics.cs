@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics (UnityEngine): a plain engine of boxes (axis-aligned bounds), spheres and upright
 // capsules. Bodies integrate each fixed step, overlapping pairs get trigger and collision messages, solid contacts
-// push bodies out and take away their speed into each other, joints hold their body at its offset from the
-// connected one. Written from the game's callers and Unity's docs.
+// push bodies out, take away their speed into each other and their sliding by friction, joints hold their body at
+// its offset from the connected one. Written from the game's callers and Unity's docs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -183,7 +183,7 @@ namespace UnityEngine
 		const int DefaultRaycastLayers = ~(1 << 2);
 		// Solid pairs this close count as touching (Unity's contact offset); shallower vertical overlaps than Slop
 		// between boxes are floors and ceilings, so a box sliding over the seam of two floor boxes is not stopped.
-		const float Skin = 0.01f, Slop = 0.05f;
+		const float Skin = 0.01f, Slop = 0.05f, Friction = 0.6f;
 		static readonly HashSet<Tuple<Collider, Collider>> ignored = new HashSet<Tuple<Collider, Collider>>();
 		class Touch { public bool trigger; public int order; }
 		static Dictionary<Tuple<Collider, Collider>, Touch> touching = new Dictionary<Tuple<Collider, Collider>, Touch>();
@@ -317,19 +317,25 @@ namespace UnityEngine
 			foreach (var m in messages.OrderBy(m => m.Key)) m.Value();
 		}
 
-		// normal points from b toward a: each moving side is pushed out by its share and loses its speed into the other.
+		// normal points from b toward a: each moving side is pushed out by its share and loses its speed into the other,
+		// and the sliding along the surface loses at most Friction times that push (Unity's default material).
+		// A sleeping side that nothing moves into is left alone: such a contact wakes neither.
 		static void Solve(Rigidbody ra, Rigidbody rb, Vector3 normal, float depth)
 		{
 			float ia = InvMass(ra), ib = InvMass(rb);
-			float into = Vector3.Dot(Motion(ra) - Motion(rb), normal);
+			Vector3 relative = Motion(ra) - Motion(rb);
+			float into = Vector3.Dot(relative, normal);
+			if (into >= 0 && ((ra != null && ra.sleeping) || (rb != null && rb.sleeping))) return;
 			float impulse = into < 0 ? -into / (ia + ib) : 0;
-			if (ia > 0) Push(ra, normal, depth * ia / (ia + ib), impulse * ia);
-			if (ib > 0) Push(rb, -normal, depth * ib / (ia + ib), impulse * ib);
+			Vector3 slide = relative - normal * into;
+			Vector3 grip = slide.sqrMagnitude > 0 ? slide.normalized * Mathf.Min(slide.magnitude / (ia + ib), Friction * impulse) : Vector3.zero;
+			if (ia > 0) Push(ra, normal, depth * ia / (ia + ib), normal * impulse * ia - grip * ia);
+			if (ib > 0) Push(rb, -normal, depth * ib / (ia + ib), -normal * impulse * ib + grip * ib);
 		}
-		static void Push(Rigidbody r, Vector3 normal, float depth, float speed)
+		static void Push(Rigidbody r, Vector3 normal, float depth, Vector3 change)
 		{
 			r.position += r.Free(normal * depth);
-			r.velocity += r.Free(normal * speed);
+			r.velocity += r.Free(change);
 		}
 
 		static void Report(Collider a, Collider b, bool trigger, string phase, Vector3 normal, Vector3 point)

@@ -11,7 +11,8 @@ public class PhysicsTests : GameTest
 		go.AddComponent<BoxCollider>().size = size;
 		return go;
 	}
-	// Stands where the knight would: a Player-layer body with a capsule, feet at its position's height - 1.
+	// Stands where the knight would: a Player-layer body with a capsule, feet at its position's height - 1, that keeps
+	// its pace as the knight's controller does (no gravity presses it on the floor, so no friction slows it).
 	static Rigidbody Walker(Vector3 at, float speed, string layer = "Player")
 	{
 		var go = new GameObject("Walker");
@@ -20,6 +21,7 @@ public class PhysicsTests : GameTest
 		go.AddComponent<CapsuleCollider>();
 		Rigidbody rb = go.AddComponent<Rigidbody>();
 		rb.velocity = new Vector3(speed, 0, 0);
+		rb.useGravity = false;
 		return rb;
 	}
 
@@ -151,7 +153,7 @@ public class PhysicsTests : GameTest
 	public void IceCubeSlidesOnItsFloorUntilAWallStopsIt()
 	{
 		IceCubeController cube = IceLevel(() => Box(new Vector3(3.5f, 1, 0), new Vector3(2, 2, 2)));
-		cube.rigidbody.velocity = new Vector3(4, 0, 0);
+		cube.rigidbody.velocity = new Vector3(6, 0, 0);
 		Host.Seconds(0.2f);
 		Assert.True(cube.CanMove());
 		Host.Seconds(1);
@@ -164,9 +166,42 @@ public class PhysicsTests : GameTest
 	[Fact]
 	public void KnightPushingTheIceCubeLeavesItMovable()
 	{
-		IceCubeController cube = IceLevel(() => Walker(new Vector3(-2, 1, 0), 4));
+		IceCubeController cube = IceLevel(() => Walker(new Vector3(-2, 1, 0), 6));
 		Host.Seconds(1);
 		Assert.True(cube.CanMove());
 		Assert.True(cube.transform.position.x > 1f);
+	}
+
+	// The README's saw run: the saw throws the corpse along the floor, and friction stops it there.
+	[Fact]
+	public void ACorpseTheSawThrowsComesToRestOnTheFloor()
+	{
+		PlayLevel();
+		Host.Press(KeyCode.LeftArrow);
+		Host.Frames(14);
+		Host.Press(KeyCode.Space);
+		Host.Frames(210);
+		Vector3 at = Object.FindObjectOfType<CorpseController>().transform.position;
+		Host.Frames(50);
+		Assert.True(Vector3.Distance(at, Object.FindObjectOfType<CorpseController>().transform.position) < 0.01f);
+		Assert.True(at.y > -1 && Mathf.Abs(at.z) < 2 && at.x < -7);
+	}
+
+	// Two corpses a step apart go to sleep and stay asleep against each other, until a knight walks into one.
+	[Fact]
+	public void CorpsesSideBySideSleepUntilAKnightWalksIntoOne()
+	{
+		KnightController knight = PlayLevel();
+		foreach (float x in new[] { 3f, 4f })
+		{
+			knight.transform.position = new Vector3(x, 0, 0);
+			knight.SendMessage("OnDeathLeaveBody");
+			Respawn();
+		}
+		Rigidbody[] torsos = System.Array.ConvertAll(Object.FindObjectsOfType(typeof(CorpseController)), c => ((Component)c).rigidbody);
+		Host.Seconds(16);
+		Assert.All(torsos, t => Assert.True(t.IsSleeping()));
+		HoldUntil(KeyCode.RightArrow, () => !torsos[0].IsSleeping(), 150);
+		Assert.False(torsos[0].IsSleeping());
 	}
 }
