@@ -318,7 +318,8 @@ namespace UnityEngine
 		}
 
 		// normal points from b toward a: each moving side is pushed out by its share and loses its speed into the other,
-		// and the sliding along the surface loses at most Friction times that push (Unity's default material).
+		// and sliding on what it rests on (a contact facing up or down, not a wall) loses at most Friction times that push
+		// (Unity's default material).
 		// A sleeping side that nothing moves into is left alone: such a contact wakes neither.
 		static void Solve(Rigidbody ra, Rigidbody rb, Vector3 normal, float depth)
 		{
@@ -328,7 +329,7 @@ namespace UnityEngine
 			if (into >= 0 && ((ra != null && ra.sleeping) || (rb != null && rb.sleeping))) return;
 			float impulse = into < 0 ? -into / (ia + ib) : 0;
 			Vector3 slide = relative - normal * into;
-			Vector3 grip = slide.sqrMagnitude > 0 ? slide.normalized * Mathf.Min(slide.magnitude / (ia + ib), Friction * impulse) : Vector3.zero;
+			Vector3 grip = slide.sqrMagnitude > 0 && Mathf.Abs(normal.y) > 0.7f ? slide.normalized * Mathf.Min(slide.magnitude / (ia + ib), Friction * impulse) : Vector3.zero;
 			if (ia > 0) Push(ra, normal, depth * ia / (ia + ib), normal * impulse * ia - grip * ia);
 			if (ib > 0) Push(rb, -normal, depth * ib / (ia + ib), -normal * impulse * ib + grip * ib);
 		}
