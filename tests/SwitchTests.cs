@@ -170,8 +170,6 @@ public class SwitchTests : GameTest
 		Assert.Equal(loop.runCurve.Evaluate(0.4f) * 4, loop.transform.position.x, 3);
 	}
 
-	public class Connector : MonoBehaviour { public Transform target; void SetTarget(Transform t) { target = t; } }
-
 	[Fact]
 	public void ConveyorCarriesObjectsRoundItsLoop()
 	{
@@ -186,7 +184,7 @@ public class SwitchTests : GameTest
 			conveyor.attachedObjectButton = (button = Levels.Button("Saw Button", new Vector3(10, 0, 0), false)).gameObject;
 			conveyor.dummyPrefab = Host.Prefab(() => new GameObject("Dummy", typeof(MeshRenderer), typeof(Rigidbody)).transform);
 			conveyor.dummyPrefab.rigidbody.isKinematic = true;
-			conveyor.connectorPrefab = Host.Prefab(() => new GameObject("Connector", typeof(Connector)).transform);
+			conveyor.connectorPrefab = Host.Prefab(() => new GameObject("Connector", typeof(ConveyorConnector)).transform);
 			Transform saw = Host.Prefab(() => new GameObject("Saw", typeof(MeshRenderer)).transform);
 			saw.localScale = new Vector3(2, 1, 1);
 			(lamp = new GameObject("Lamp").transform).parent = conveyor.transform;
@@ -196,12 +194,17 @@ public class SwitchTests : GameTest
 		Transform[] dummies = conveyor.transform.Cast<Transform>().ToArray();
 		Assert.Equal(8, dummies.Length);		// a saw 2 wide every 2 round a loop of 8 + 2 pi
 		Assert.Equal(dummies.Select(d => d.Find("Saw(Clone)").gameObject), button.triggeredObjects);
-		Assert.Equal(dummies.Skip(7).Concat(dummies.Take(7)), dummies.Select(d => d.GetComponentInChildren<Connector>().target));
 		Assert.Equal(dummies[2], lamp.parent);		// the dummy at or before its place
+		Assert.Empty(Host.Logs);
 		Vector3[] start = dummies.Select(d => d.position).ToArray();
 		foreach (Vector3 p in start) Assert.Equal(1, (p - new Vector3(Mathf.Clamp(p.x, -2, 2), 0, 0)).magnitude, 4);
 		Host.Frames(10);		// an eighth of the loop
 		for (int i = 0; i < 8; i++) Near(start[(i + 1) % 8], dummies[i].position);
+		for (int i = 0; i < 8; i++)		// each link faces the dummy before its own, the first the last
+		{
+			Transform link = dummies[i].GetComponentInChildren<ConveyorConnector>().transform;
+			Assert.True(Vector3.Angle(link.forward, dummies[(i + 7) % 8].position - link.position) < 2);
+		}
 		conveyor.SendMessage("InputOn");
 		Host.Frames(5);
 		Near(start[1], dummies[0].position);
