@@ -119,6 +119,7 @@ namespace UnityEngine
 		}
 
 		// Unity rotates around z first, then x, then y (each about the fixed world axes).
+		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 		public static Quaternion Euler(Vector3 euler)
 		{
 			return AngleAxis(euler.y, Vector3.up) * AngleAxis(euler.x, Vector3.right) * AngleAxis(euler.z, Vector3.forward);

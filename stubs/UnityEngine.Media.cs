@@ -158,11 +158,14 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(Type type)
 		{
-			var o = (ScriptableObject)Activator.CreateInstance(type, true);
+			constructing = true;	// Unity refuses Resources loads from a ScriptableObject's constructor
+			ScriptableObject o;
+			try { o = (ScriptableObject)Activator.CreateInstance(type, true); } finally { constructing = false; }
 			Engine.Call(o, "OnEnable");
 			return o;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		internal static bool constructing;
 	}
 	public class TextAsset : Object { public string text = ""; }
 
@@ -374,6 +377,7 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
+			Refuse();
 			string dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;
 			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f))
@@ -386,10 +390,12 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type type)
 		{
+			Refuse();
 			string dir = Path.Combine(Folder, path);
 			if (!Directory.Exists(dir)) return new Object[0];
 			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f).Select(LoadFile).Where(o => o != null && type.IsInstanceOfType(o)).ToArray();
 		}
+		static void Refuse() { if (ScriptableObject.constructing) throw new InvalidOperationException("Load is not allowed to be called from a ScriptableObject constructor, call it in OnEnable instead."); }
 		static Object LoadFile(string file)
 		{
 			Object o;

@@ -87,7 +87,9 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		// Empty while the collider is disabled or its object inactive, as Unity documents.
+		public Bounds bounds { get { return enabled && gameObject.activeInHierarchy ? Shape : new Bounds(); } }
+		internal virtual Bounds Shape { get { return new Bounds(transform.position, Vector3.zero); } }
 		// Spheres and capsules are a segment (a point for a sphere) grown by a radius; boxes are their bounds.
 		internal virtual bool Round(out Vector3 p0, out Vector3 p1, out float r) { p0 = p1 = Vector3.zero; r = 0; return false; }
 		internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
@@ -102,7 +104,7 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
-		public override Bounds bounds { get { return BoxBounds(transform, center, size); } }
+		internal override Bounds Shape { get { return BoxBounds(transform, center, size); } }
 	}
 
 	public class SphereCollider : Collider
@@ -116,7 +118,7 @@ namespace UnityEngine
 			r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
 			return true;
 		}
-		public override Bounds bounds { get { Vector3 p, q; float r; Round(out p, out q, out r); return new Bounds(p, Vector3.one * r * 2); } }
+		internal override Bounds Shape { get { Vector3 p, q; float r; Round(out p, out q, out r); return new Bounds(p, Vector3.one * r * 2); } }
 	}
 
 	// Upright along the object's up axis, as the knight's and the NPCs' are.
@@ -132,7 +134,7 @@ namespace UnityEngine
 			p0 = c - half; p1 = c + half;
 			return true;
 		}
-		public override Bounds bounds { get { return BoxBounds(transform, center, new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2)); } }
+		internal override Bounds Shape { get { return BoxBounds(transform, center, new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2)); } }
 	}
 
 	public struct ContactPoint

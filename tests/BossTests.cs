@@ -85,6 +85,22 @@ public class BossTests : GameTest
 		return dragon;
 	}
 
+	// The cannonball: its hitbox, a body it makes and joins, and a stuck part of its own.
+	static Transform Ball()
+	{
+		return Host.Prefab(() =>
+		{
+			var ball = new GameObject("Cannonball", typeof(SphereCollider), typeof(FixedJoint)).AddComponent<Cannonball>();
+			ball.rigidbody.useGravity = false;
+			ball.bodyPrefab = new GameObject("Ball Body", typeof(Rigidbody));
+			ball.bodyPrefab.rigidbody.mass = 0.1f;
+			ball.particlePrefab = Fx("Smoke");
+			new GameObject("Stuck", typeof(Rigidbody)).transform.parent = ball.transform;
+			ball.transform.Find("Stuck").rigidbody.isKinematic = true;
+			return ball.transform;
+		});
+	}
+
 	[Fact]
 	public void TheCannonAimsFiresItsKnightRicochetsBreaksAWallAndTheKnightRespawns()
 	{
@@ -99,7 +115,6 @@ public class BossTests : GameTest
 			go.AddComponent<Animator>();
 			go.AddComponent<AudioSource>().clip = new AudioClip { name = "Boom" };
 			cannon = go.AddComponent<Cannon>();
-			cannon.traversalSpeed = 1;
 			cannon.targetingLayerMask = 1;
 			cannon.cannonballSpawnPoint = Thing("Muzzle", new Vector3(4, 3, 0)).transform;
 			cannon.muzzleBone = cannon.cannonballSpawnPoint;
@@ -110,15 +125,7 @@ public class BossTests : GameTest
 			cannon.targetingSightsObject = sights;
 			platform = new GameObject("Platform").AddComponent<Receiver>();
 			cannon.objectsToActivate = new[] { platform.gameObject };
-			cannon.cannonball = Host.Prefab(() =>
-			{
-				var ball = new GameObject("Cannonball", typeof(SphereCollider), typeof(FixedJoint)).AddComponent<Cannonball>();
-				ball.rigidbody.useGravity = false;
-				ball.bodyPrefab = new GameObject("Ball Body", typeof(Rigidbody));
-				ball.bodyPrefab.rigidbody.mass = 0.1f;
-				ball.particlePrefab = Fx("Smoke");
-				return ball.transform;
-			});
+			cannon.cannonball = Ball();
 			Levels.Block("Wall", new Vector3(11, 8, 0), new Vector3(2, 16, 4));
 			wall = Levels.Block("Breakable", new Vector3(7.5f, 11.5f, 0), new Vector3(3.6f, 1, 4));
 			wall.AddComponent<MeshRenderer>();
@@ -130,11 +137,11 @@ public class BossTests : GameTest
 		float x = knight.transform.position.x;
 		Assert.Equal(new[] { "Off", "On" }, platform.got.Select(s => s.Split('@')[0]));
 		animator.Play("Base Layer.IdleBlendTree");
-		HoldUntil(KeyCode.RightArrow, () => false, 60);	// the knight stays put: the keys aim the cannon now
+		HoldUntil(KeyCode.RightArrow, () => false, 510);	// the knight stays put: the keys aim the cannon now, 0.002 a frame
 		Assert.InRange(knight.transform.position.x, x, x + 0.5f);
 		Assert.Equal(1f, animator.GetFloat("Pitch"));
 		Assert.Equal(1f, sights.GetComponent<LineRenderer>().material.color.a);
-		HoldUntil(KeyCode.LeftArrow, () => false, 13);
+		HoldUntil(KeyCode.LeftArrow, () => false, 130);
 		float pitch = animator.GetFloat("Pitch");
 		Assert.Equal(0.74f, pitch, 2);
 		Assert.True(Vector3.Distance(sights.transform.position, new Vector3(10, 8, 0)) < 0.5f);
@@ -148,6 +155,7 @@ public class BossTests : GameTest
 		Assert.True(Vector3.Distance(ball.rigidbody.velocity, 100 * new Vector3(-Mathf.Cos(pitch * Mathf.PI), Mathf.Sin(pitch * Mathf.PI), 0)) < 2);
 		Host.Frames(60);	// off the wall, up into the breakable one above it, and gone
 		Assert.True(!wall.collider && !wall.renderer.enabled && !ball);
+		Assert.True(GameObject.Find("Stuck") && Made("Ball Body"));	// both children left behind
 		Assert.True(deaths.IsDying() && Host.Played.Any(c => c.name.EndsWith("_death1")));
 		Host.Seconds(0.5f);
 		Host.Tap(KeyCode.Space);
@@ -157,6 +165,17 @@ public class BossTests : GameTest
 		tester.eventFired = true;
 		Host.Frames(2);
 		Assert.True(tester.GetComponent<Animator>().GetBool("EventFired"));
+	}
+
+	[Fact]
+	public void ACannonballKilledWithAnEffectHandsItAllItsChildren()
+	{
+		Transform ball = null;
+		Host.Build(() => ball = (Transform)Object.Instantiate(Ball()));
+		Host.Frames(1);
+		ball.SendMessage("KillWithEffect", Fx("Flash"));
+		Assert.Empty(ball);
+		Assert.Equal(2, GameObject.Find("Flash(Clone)").transform.childCount);
 	}
 
 	[Fact]

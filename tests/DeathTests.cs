@@ -71,6 +71,13 @@ public class DeathTests : GameTest
 		Respawn();
 		Assert.False(deaths.IsDying());
 		Assert.Equal(6, MainController.deathsInLevel);
+		deaths.body = null;		// a knight that leaves no body still dies each way
+		foreach (string kind in new[] { "KillAndFreeze", "AttachBody", "Burn", "KillWithEffect" })
+		{
+			knight.SendMessage(kind, kind == "AttachBody" ? (object)post.transform : effect);
+			Respawn();
+		}
+		Assert.Equal(10, MainController.deathsInLevel);
 	}
 
 	[Fact]
@@ -89,6 +96,9 @@ public class DeathTests : GameTest
 		knight.SendMessage("AttachBody", spike.transform);
 		CorpseController corpse = LastCorpse().GetComponent<CorpseController>();
 		Assert.All(corpse.freezableBodies, b => Assert.Equal(2, b.GetComponents<HingeJoint>().Count(j => j.connectedBody == spike.rigidbody)));
+		Vector3 at = corpse.transform.position;
+		Host.Frames(1);
+		Assert.True(Vector3.Distance(at, corpse.transform.position) < 0.5f);	// held by the still spike, not flung
 		Rigidbody arm = corpse.freezableBodies[1];
 		arm.GetComponent<DismemberHandler>().dismembermentChance = 1;
 		corpse.BroadcastMessage("Dismember");

@@ -213,7 +213,7 @@ public class FlowTests : GameTest
 		GameServer.records.Clear();
 		Host.DevelopmentBuild = true;
 		Host.LoadLevel(1);
-		Host.Frames(1);
+		Host.Frames(15);
 		Object.FindObjectOfType<KnightController>().SendMessage("OnDeath");
 		Assert.Equal(new[] { "developmentDeath.php" }, GameServer.records.Select(r => r.service));
 	}

@@ -333,7 +333,7 @@ public class MainController : MonoBehaviour
 		{
 			Screen.showCursor = true;
 		}
-		Time.timeScale = 1f - Time.timeScale;
+		Time.timeScale = pauseVisible ? 0f : 1f;
 		yield return null;
 		scroll.targetLock = !scroll.targetLock;
 	}
@@ -657,6 +657,7 @@ public class MainController : MonoBehaviour
 			}
 			yield return null;
 		}
+		Time.timeScale = dilationCurve.Evaluate(1);
 	}
 
 	public static IEnumerator DisplayCallToAction()

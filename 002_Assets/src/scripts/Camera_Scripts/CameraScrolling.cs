@@ -104,7 +104,7 @@ public class CameraScrolling : MonoBehaviour
 			else if(direction == ShakeStyle.Vertical)
 				transform.Translate(0, dirShift, 0);
 			else
-				transform.Translate(dirShift * UnityEngine.Random.Range(-1,1), dirShift * UnityEngine.Random.Range(-1,1), 0);
+				transform.Translate(dirShift * UnityEngine.Random.Range(-1,2), dirShift * UnityEngine.Random.Range(-1,2), 0);
 			
 			shakeAmount -= freqReduce;
 			shakeSize -= ampReduce;

@@ -93,7 +93,7 @@ public class IntroEventScript : MonoBehaviour
 
         yield return new WaitForSeconds(1);
 
-        Transform fallingKnight = (Transform) Object.Instantiate(bodyPrefab, bodySpawn.transform.position, new Quaternion(-90, 90, 0, 0));
+        Transform fallingKnight = (Transform) Object.Instantiate(bodyPrefab, bodySpawn.transform.position, Quaternion.Euler(-90, 90, 0));
 
         AudioSource.PlayClipAtPoint(fallingClip, (fallingKnight as Transform).transform.position);
 

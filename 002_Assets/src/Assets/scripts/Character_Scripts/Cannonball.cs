@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 [System.Serializable]
 public class Cannonball : Controller
@@ -105,7 +106,7 @@ public class Cannonball : Controller
 	public virtual void UnparentChildren()
 	{
 		// Detach stuck children without deleting them through this
-		foreach (Transform child in t) {
+		foreach (Transform child in new List<Transform> (t.Cast<Transform> ())) {
 			child.parent = null;
 			
 			// Stop at the first child without a rigidbody
@@ -143,7 +144,7 @@ public class Cannonball : Controller
 		GameObject newEffect = (GameObject)Instantiate (effect, t.position, Quaternion.identity);
 		
 		// Attach children to effect
-		foreach (Transform child in t) {
+		foreach (Transform child in new List<Transform> (t.Cast<Transform> ())) {
 			child.parent = newEffect.transform;
 		}
 	}

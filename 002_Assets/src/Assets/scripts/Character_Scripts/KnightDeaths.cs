@@ -10,13 +10,20 @@ public class KnightDeaths : MonoBehaviour
     public virtual void Awake()
     {
         weapon = Util.FindChildRecursive(transform, "KnightWeaponDummy");
-        Transform transform2 = weapon.parent;
-        weapon.parent = null;
+        Transform transform2 = weapon ? weapon.parent : null;
+        if (weapon)
+        {
+            weapon.parent = null;
+        }
+
         mesh = (SkinnedMeshRenderer)GetComponentInChildren(typeof(SkinnedMeshRenderer));
         childRenderers = GetComponentsInChildren(typeof(Renderer));
         sound = SoundUtilities.GetInstance();
         controller = (HumanoidController)GetComponent(typeof(HumanoidController));
-        weapon.parent = transform2;
+        if (weapon)
+        {
+            weapon.parent = transform2;
+        }
     }
 
     public virtual void PlayDeathSound()
@@ -115,12 +122,17 @@ public class KnightDeaths : MonoBehaviour
     )
     {
         var weaponDummy = Util.FindChildRecursive(transform, "KnightWeaponDummy");
-        var enumerator = UnityRuntimeServices.GetEnumerator(weaponDummy);
+        var enumerator = UnityRuntimeServices.GetEnumerator(new UnityScript.Lang.Array(weaponDummy));
         while (enumerator.MoveNext())
         {
             var transform2 = (Transform)enumerator.Current;
             UnityRuntimeServices.Update(enumerator, transform2);
             var weaponPart = transform2;
+            if (weaponPart.parent != weaponDummy)
+            {
+                continue; // another drop of this death has taken it
+            }
+
             weaponPart.renderer.enabled = true;
             weaponPart.transform.parent = null;
             yield return new WaitForSeconds(timeToDrop);
@@ -177,12 +189,12 @@ public class KnightDeaths : MonoBehaviour
 
     public virtual void DeathActions()
     {
-        StartCoroutine(SendDeathInformation());
         if (dying)
         {
             return;
         }
 
+        StartCoroutine(SendDeathInformation());
         dying = true;
         if (!deathByWidget)
         {
@@ -253,7 +265,7 @@ public class KnightDeaths : MonoBehaviour
         dst.rotation = src.rotation;
         if (dst.rigidbody && src.rigidbody)
         {
-            dst.rigidbody.velocity = rigidbody.velocity;
+            dst.rigidbody.velocity = src.rigidbody.velocity;
         }
 
         System.Collections.IEnumerator enumerator;
@@ -279,7 +291,7 @@ public class KnightDeaths : MonoBehaviour
         }
 
         var transform = OnDeathLeaveBody();
-        var corpseController = (CorpseController)transform.GetComponent(typeof(CorpseController));
+        var corpseController = transform ? (CorpseController)transform.GetComponent(typeof(CorpseController)) : null;
         if (corpseController)
         {
             corpseController.SendMessage("Freeze", SendMessageOptions.DontRequireReceiver);
@@ -296,7 +308,7 @@ public class KnightDeaths : MonoBehaviour
         else
         {
             var transform = OnDeathLeaveBody();
-            var corpseController = (CorpseController)transform.GetComponent(typeof(CorpseController));
+            var corpseController = transform ? (CorpseController)transform.GetComponent(typeof(CorpseController)) : null;
             if (corpseController)
             {
                 corpseController.AttachBody(obj);
@@ -317,7 +329,10 @@ public class KnightDeaths : MonoBehaviour
 
         StartCoroutine(DropWeapon(0, 0, .7f));
         var transform = OnDeathLeaveBody();
-        transform.SendMessage("Burn", SendMessageOptions.DontRequireReceiver);
+        if (transform)
+        {
+            transform.SendMessage("Burn", SendMessageOptions.DontRequireReceiver);
+        }
     }
 
     public virtual void KillWithEffect(GameObject effect)
@@ -330,6 +345,11 @@ public class KnightDeaths : MonoBehaviour
         var deathEffect = (DeathEffect)effect.GetComponent(typeof(DeathEffect));
         StartCoroutine(DropWeapon(deathEffect.dropVelocity, deathEffect.dropSpin, deathEffect.timeToDrop));
         var transform = OnDeathLeaveBody();
+        if (!transform)
+        {
+            return;
+        }
+
         var gameObject = (GameObject)Instantiate(effect, transform.transform.position, Quaternion.identity);
         transform.transform.parent = gameObject.transform;
     }

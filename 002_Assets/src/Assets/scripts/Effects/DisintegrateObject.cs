@@ -64,14 +64,14 @@ public class DisintegrateObject : DeathEffect
 		// Get required components
 		vertexColourAssigner = (AssignVertexColourRange)this.GetComponent (typeof(AssignVertexColourRange));
 		
+		// Set flare particles on capsule colliders to look more in line with the dissappearing effect (while the colliders have their bounds)
+		CreateParticlesOnColliders (flareParticle);
+		
 		// Make sure there are no issues from physics, for example feet artificially reacting
 		FreezeBody ();
 		
 		// Set shader to all children rigid bodies
 		ApplyMaterial ();
-		
-		// Set flare particles on capsule colliders to look more in line with the dissappearing effect
-		CreateParticlesOnColliders (flareParticle);
 		
 		// Store the start time
 		startTime = Time.time;

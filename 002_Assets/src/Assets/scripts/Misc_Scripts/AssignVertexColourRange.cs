@@ -9,7 +9,7 @@ public class AssignVertexColourRange : MonoBehaviour
     {
         var components = GetComponentsInChildren(typeof(MeshFilter));
         var components2 = GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        if (components == null && components2 == null)
+        if (components.Length == 0 && components2.Length == 0)
         {
             Debug.LogWarning("AssignVertexColourRange couldn't find any meshes!");
             return;
@@ -75,7 +75,7 @@ public class AssignVertexColourRange : MonoBehaviour
     {
         var mesh = meshFilter.mesh;
         bounds.center = bounds.center - transform.position;
-        ApplyVertexGradient(mesh, bounds);
+        ApplyVertexGradient(mesh, bounds, meshFilter.transform);
     }
 
     private void ApplyToSkinnedMesh(SkinnedMeshRenderer skinnedMesh, Bounds bounds)
@@ -83,6 +83,7 @@ public class AssignVertexColourRange : MonoBehaviour
         var mesh = new Mesh();
         skinnedMesh.BakeMesh(mesh);
         var vertices = mesh.vertices;
+        Destroy(mesh);
         int num;
         int num2;
         Vector3[] array;
@@ -102,13 +103,13 @@ public class AssignVertexColourRange : MonoBehaviour
         skinnedMesh.sharedMesh = mesh2;
     }
 
-    private void ApplyVertexGradient(Mesh mesh, Bounds bounds)
+    private void ApplyVertexGradient(Mesh mesh, Bounds bounds, Transform meshTransform)
     {
         var array = new Color[mesh.vertices.Length];
         var num = Vector3.Distance(bounds.center, bounds.min);
         for (var i = 0; i < mesh.vertices.Length; i++)
         {
-            var vector = mesh.vertices[i];
+            var vector = meshTransform.TransformPoint(mesh.vertices[i]) - transform.position;
             var num2 = 0f;
             switch (distributionType)
             {

@@ -35,8 +35,8 @@ public class ButtonTrigger : MonoBehaviour
 			colliderCount.Remove(null);
 			for(int stuffToRemove = 0; stuffToRemove < colliderCount.Count; stuffToRemove++){
 				Collider colliderThing = colliderCount[stuffToRemove] as Collider;
-				if(Util.IsKnightDying(colliderThing.transform)){
-					colliderCount.RemoveAt(stuffToRemove);
+				if(!colliderThing || Util.IsKnightDying(colliderThing.transform)){
+					colliderCount.RemoveAt(stuffToRemove--);
 				}
 			}
 		}

@@ -95,7 +95,7 @@ public class Cannon : MonoBehaviour
 		float input = cInput.GetAxis("Horizontal");
 		if(t.rotation.y > 0.5f) input = -input;
 		
-		pitch = Mathf.Clamp01(pitch + input*traversalSpeed*Time.deltaTime);
+		pitch = Mathf.Clamp01(pitch + input*traversalSpeed);
 		animator.SetFloat("Pitch", pitch);
 		
 		if(cInput.GetButtonDown("Jump")) wantToFire = true;

@@ -10,18 +10,15 @@ public class SoundUtilities : ScriptableObject {
 
 	static SoundUtilities instance;
 
-	public SoundUtilities() {
+	// Unity allows no loading in a ScriptableObject's constructor: the clips load as the instance is enabled.
+	public void OnEnable() {
 		if(instance != null) return;
+		instance = this;
 		maleDeathNoises = Resources.LoadAll("Sounds/Deaths/Male", typeof(AudioClip));
 		femaleDeathNoises = Resources.LoadAll("Sounds/Deaths/Female", typeof(AudioClip));
 		
 		stoneStepNoises = Resources.LoadAll("Sounds/Footsteps/Stone", typeof(AudioClip));
 		woodStepNoises = Resources.LoadAll("Sounds/Footsteps/Wood", typeof(AudioClip));
-	}
-
-
-	public void OnEnable() {
-		instance = this;
 	}
 	
 	public static SoundUtilities GetInstance () {

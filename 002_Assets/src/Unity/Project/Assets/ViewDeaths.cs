@@ -35,7 +35,7 @@ public class ViewDeathsFromDB : MonoBehaviour {
 		Array locPoints = new Array();
 		foreach(string loc in locArr){
 			string[] point = loc.Split(new string[]{","}, System.StringSplitOptions.None);
-			locPoints.Push(loc.Length == 0 ? Vector3.zero : new Vector3(float.Parse(point[0]), float.Parse(point[1]), 0));
+			locPoints.Push(loc.Length == 0 ? Vector3.zero : new Vector3(float.Parse(point[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(point[1], System.Globalization.CultureInfo.InvariantCulture), 0));
 		}
 		//point array has the last line as an empty integer
 		//pop off the last line

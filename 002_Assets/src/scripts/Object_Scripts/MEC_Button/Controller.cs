@@ -31,8 +31,8 @@ public class MEC_Button : MonoBehaviour {
 			colliderCount.Remove(null);
 			for (int i = 0; i < colliderCount.Count; i++){
 				Collider col = colliderCount[i] as Collider;
-				if (Util.IsKnightDying( ((Component)col).transform ) ){
-					colliderCount.RemoveAt(i);
+				if (!col || Util.IsKnightDying( ((Component)col).transform ) ){
+					colliderCount.RemoveAt(i--);
 				}
 			}
 		}

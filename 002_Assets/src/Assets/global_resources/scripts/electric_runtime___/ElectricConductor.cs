@@ -51,7 +51,11 @@ public class ElectricConductor : MonoBehaviour
 	public virtual void OnCollisionExit(Collision hit) 
 	{		
 		ElectricConductor conductorComponent = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
-		if(conductorComponent && ConnectedToObject(hit.gameObject)) RemoveFromArray(hit.gameObject);
+		if(conductorComponent && ConnectedToObject(conductorComponent.gameObject)) 
+		{
+			RemoveFromArray(conductorComponent.gameObject);
+			conductorComponent.RemoveFromArray(gameObject);
+		}
 	}
 	
 	public virtual bool ConnectedToObject(GameObject obj)

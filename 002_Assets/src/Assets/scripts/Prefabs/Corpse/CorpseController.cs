@@ -22,7 +22,7 @@ public class CorpseController : Controller
 	
 	private Vector3 attachedToLastPosition = new Vector3(0, 0, 0);
 	private Vector3 attachedToRelativePosition = new Vector3(0, 0, 0);
-	private float attachedToImpaleZVelocity = 0;
+	private float[] attachedToImpaleZVelocity;	// one per freezable body
 	private float impaleTime = 0;
 	
 	// private cache
@@ -87,7 +87,7 @@ public class CorpseController : Controller
 				// apply impale position
 				pos.x = desired.x;
 				pos.y = desired.y;
-				pos.z = Mathf.SmoothDamp (pos.z, desired.z, ref attachedToImpaleZVelocity, impaleSpeed);
+				pos.z = Mathf.SmoothDamp (pos.z, desired.z, ref attachedToImpaleZVelocity [System.Array.IndexOf (freezableBodies, body)], impaleSpeed);
 				body.transform.position = attachedTo.transform.TransformPoint (pos);
 				
 				// reset the rigidbodies
@@ -158,8 +158,9 @@ public class CorpseController : Controller
 			return;
 		
 		attachedTo = obj.rigidbody;
+		attachedToLastPosition = attachedTo.position;
 		attachedToRelativePosition = obj.InverseTransformPoint (t.position);
-		attachedToImpaleZVelocity = 0;
+		attachedToImpaleZVelocity = new float[freezableBodies.Length];
 		impaleTime = 0;
 
 		HingeJoint joint = null;

@@ -455,8 +455,9 @@ public class KnightController : HumanoidController {
 					ignoreGravity = true;
 
 					if(hit.rigidbody) {
+						if(hit.rigidbody != previousParentPlatform)
+							lastPlatformPosition = hit.rigidbody.position;
 						parentPlatform = hit.rigidbody;
-						lastPlatformPosition = hit.rigidbody.position;
 					}
 				}
 			}

@@ -161,6 +161,7 @@ public class OldCrusherController : Controller, ITrap
 
 	public virtual void Deactivate()
 	{
+		StopAllCoroutines();	// a pending delayed activation too
 		running = false;
 	}
 	

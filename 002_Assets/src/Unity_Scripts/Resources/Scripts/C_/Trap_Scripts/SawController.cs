@@ -50,18 +50,20 @@ public class SawController : Controller, ITrap
 	
 	public virtual void StopBlade()
 	{
+		if(rotating)
+			SetRate();
 		rotating = false;
 		if(damage)
 			damage.isTrigger = false;
-		SetRate();
 	}
 	
 	public virtual void StartBlade()
 	{
+		if(!rotating)
+			SetRate();
 		rotating = true;
 		if(damage)
 			damage.isTrigger = true;
-		SetRate();
 	}
 	
 	public virtual void SetRate()
