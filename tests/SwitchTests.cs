@@ -119,6 +119,9 @@ public class SwitchTests : GameTest
 		Visit(10);		// the linked toggle moves with the one pressed
 		Assert.True(right.triggered);
 		Assert.Equal(new[] { "On", "On" }, Got(t3, i3));
+		foreach (float x in new float[] { 0, 10, 10 }) { Visit(x); Object.Destroy(body.gameObject); Host.Frames(1); Body(); }	// each time gone without leaving: the plate forgets it
+		Assert.Equal(new[] { "On", "Off", "On", "Off" }, Got(t1));
+		Assert.True(right.triggered);		// toggled off and on again
 	}
 
 	[Fact]

@@ -109,6 +109,12 @@ public class TrapTests : GameTest
 		Assert.Contains(Host.Played, c => c.name == "crush_thump");
 		Host.Seconds(5.5f);
 		Assert.True(crusher.transform.position.y == 6 && inverted.transform.position.y == 6);
+		crusher.firstActivationDelay = 1;
+		crusher.InputOn();
+		Host.Seconds(0.5f);
+		crusher.InputOff();		// off before its delayed start: it stays up
+		Host.Seconds(2.5f);
+		Assert.Equal(6, crusher.transform.position.y, 3);
 	}
 
 	[Fact]
@@ -234,6 +240,14 @@ public class TrapTests : GameTest
 		Host.Frames(1);
 		Assert.False(upper.CheckForSource());
 		Assert.Equal(new object[] { source.gameObject }, lower.connectedConductors.ToArray());
+		ElectricConductor body = LastCorpse().GetComponentInChildren<ElectricConductor>();
+		upper.transform.position = LastCorpse().position + Vector3.up * 1.5f;	// a plate dropped on the body and lifted off again
+		Host.Frames(30);
+		Assert.Equal(new object[] { body.gameObject }, upper.connectedConductors.ToArray());
+		upper.transform.position += Vector3.up * 3;
+		Host.Frames(1);
+		Assert.Empty(upper.connectedConductors);
+		Assert.Empty(body.connectedConductors);
 		source.InputOff();
 		Assert.False(current.enabled || source.GetComponent<LineRenderer>().enabled || source.collider.enabled);
 	}
@@ -278,7 +292,9 @@ public class TrapTests : GameTest
 		Assert.All(corpse.GetComponentsInChildren<Collider>(), c => Assert.False(c.enabled));
 		SkinnedMeshRenderer[] skin = corpse.GetComponentsInChildren<SkinnedMeshRenderer>();
 		Assert.All(skin, r => Assert.Equal("Disintegrate (Instance)", r.materials.Single().name));
-		Assert.Equal(3, Object.FindObjectsOfType(typeof(Transform)).Count(t => ((Transform)t).name == "Flare(Clone)"));
+		Transform[] flares = Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == "Flare(Clone)").ToArray();
+		Assert.Equal(3, flares.Length);
+		Assert.All(flares, f => Assert.True(Vector3.Distance(f.position, corpse.position) < 1.5f));	// on the body, not at the origin
 		Host.Seconds(1.5f);
 		Assert.NotNull(GameObject.Find("Ash(Clone)"));
 		Assert.All(skin, r => Assert.Equal(0.5f, r.materials[0].GetFloat("_Position"), 1));

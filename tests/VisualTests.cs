@@ -200,6 +200,20 @@ public class VisualTests : GameTest
 		Assert.Equal(8, drawn.Count);
 	}
 
+	[Fact]
+	public void VertexColoursFollowWhereAChildMeshSitsInTheBody()
+	{
+		var range = Make<AssignVertexColourRange>("Body");
+		range.colourVariation = 0;
+		var part = new GameObject("Part", typeof(MeshRenderer));
+		part.transform.parent = range.transform;
+		part.transform.localPosition = new Vector3(0, 2, 0);
+		var mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up } };
+		part.AddComponent<MeshFilter>().sharedMesh = mesh;
+		Host.Frames(1);
+		Assert.Equal(Color.white, mesh.colors[1]);	// the top of the body takes the first colour
+	}
+
 	[Fact] public void ViewDeathsFromDBDrawsTheDeathsOfItsLevel()
 	{
 		Host.AddLevel("Menu", () => { });
