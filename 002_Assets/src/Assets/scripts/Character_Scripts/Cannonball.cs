@@ -106,7 +106,7 @@ public class Cannonball : Controller
 	public virtual void UnparentChildren()
 	{
 		// Detach stuck children without deleting them through this
-		foreach (Transform child in new List<Transform> (t.Cast<Transform> ())) {
+		foreach (Transform child in t.Cast<Transform> ().ToList ()) {
 			child.parent = null;
 			
 			// Stop at the first child without a rigidbody
@@ -144,7 +144,7 @@ public class Cannonball : Controller
 		GameObject newEffect = (GameObject)Instantiate (effect, t.position, Quaternion.identity);
 		
 		// Attach children to effect
-		foreach (Transform child in new List<Transform> (t.Cast<Transform> ())) {
+		foreach (Transform child in t.Cast<Transform> ().ToList ()) {
 			child.parent = newEffect.transform;
 		}
 	}

@@ -43,7 +43,7 @@ public class ConveyorController : Controller, ITrap{
 		SplitPrefabAndExistingObjects();
 		if (prefabObjectList.length==0)	{
 			ConveyorController.ConveyorAttachInfo info = new ConveyorController.ConveyorAttachInfo();
-			info.@object = (new GameObject()).transform;
+			info.@object = new GameObject().transform;
 			prefabObjectList.Push(info);
 		}
 		

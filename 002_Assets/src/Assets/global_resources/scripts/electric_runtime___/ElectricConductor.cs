@@ -51,7 +51,7 @@ public class ElectricConductor : MonoBehaviour
 	public virtual void OnCollisionExit(Collision hit) 
 	{		
 		ElectricConductor conductorComponent = (ElectricConductor)hit.gameObject.GetComponentInChildren(typeof(ElectricConductor));
-		if(conductorComponent && ConnectedToObject(conductorComponent.gameObject)) 
+		if(conductorComponent && ConnectedToObject(conductorComponent.gameObject))
 		{
 			RemoveFromArray(conductorComponent.gameObject);
 			conductorComponent.RemoveFromArray(gameObject);
