@@ -648,7 +648,7 @@ public class MainController : MonoBehaviour
 		{
 			float i = (Time.realtimeSinceStartup - startTime) / duration;
 			Time.timeScale = dilationCurve.Evaluate(i);
-			if ((bool)cameraObject && (bool)cameraObject.animation)
+			if (cameraObject && cameraObject.animation)
 			{
 				foreach (AnimationState state in cameraObject.animation)
 				{
@@ -702,10 +702,10 @@ public class MainController : MonoBehaviour
 		Time.timeScale = 1;
 		pauseAllowed = true;
 		pauseVisible = false;
-		KnightController tmp = FindObjectOfType(typeof(KnightController)) as KnightController;
-		if ((bool)tmp)
+		KnightController knight = FindObjectOfType(typeof(KnightController)) as KnightController;
+		if (knight)
 		{
-			knightParts = tmp.GetKnightParts();
+			knightParts = knight.GetKnightParts();
 		}
 		if (Application.levelCount <= level)
 		{

@@ -187,8 +187,8 @@ public class CameraScrolling : MonoBehaviour
 			}
 			
 			//Correct the listener to the right distance based on the camera's position
-			float udpatedDistance = -1*transform.position.z;
-			listener.transform.localPosition = new Vector3(listener.transform.localPosition.x, listener.transform.localPosition.y, udpatedDistance);
+			float updatedDistance = -1*transform.position.z;
+			listener.transform.localPosition = new Vector3(listener.transform.localPosition.x, listener.transform.localPosition.y, updatedDistance);
 		}
 	}
 

@@ -40,11 +40,11 @@ public class CreditsFinale : MonoBehaviour {
 		yield return new WaitForSeconds (3.1f);
 		CreateObjects(upliftEntries);
 		
-		foreach (OldCrusherController ut in crusherControllers){
-			ut.rechamberTime = .2f;
-			ut.crushTime = .1f;
-			ut.pressTime = 0;
-			ut.readyTime = 0;
+		foreach (OldCrusherController crusher in crusherControllers){
+			crusher.rechamberTime = .2f;
+			crusher.crushTime = .1f;
+			crusher.pressTime = 0;
+			crusher.readyTime = 0;
 		}
 		
 		yield return new WaitForSeconds (1.9f);
@@ -62,11 +62,11 @@ public class CreditsFinale : MonoBehaviour {
 		
 		yield return new WaitForSeconds (2.1f);
 		
-		foreach (OldCrusherController ut in crusherControllers){	
-			ut.rechamberTime = .2f;
-			ut.crushTime = .1f;
-			ut.pressTime = 100;
-			ut.readyTime = 0;
+		foreach (OldCrusherController crusher in crusherControllers){	
+			crusher.rechamberTime = .2f;
+			crusher.crushTime = .1f;
+			crusher.pressTime = 100;
+			crusher.readyTime = 0;
 		}
 
 		TriggerCrushers();
@@ -78,8 +78,8 @@ public class CreditsFinale : MonoBehaviour {
 	}
 	
 	public void TriggerCrushers(){
-		foreach (OldCrusherController ut in crusherControllers)
-			ut.InputOn();
+		foreach (OldCrusherController crusher in crusherControllers)
+			crusher.InputOn();
 	}
 
 	public void CreateObjects (CreationEntry[] entries) {

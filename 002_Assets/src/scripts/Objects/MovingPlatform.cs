@@ -41,7 +41,7 @@ public class MovingPlatform : MonoBehaviour, ITrap {
 			newObject.name = name + "Nodes";
 			
 			for(int i = 0, l = nodes.Length; i < l; i++){
-				((SplineNode)nodes[i]).gameObject.transform.parent = newObject.transform;
+				nodes[i].gameObject.transform.parent = newObject.transform;
 			}
 			newObject.transform.parent = transform.parent;
 		}

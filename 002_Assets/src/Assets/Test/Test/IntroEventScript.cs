@@ -95,7 +95,7 @@ public class IntroEventScript : MonoBehaviour
 
         Transform fallingKnight = (Transform) Object.Instantiate(bodyPrefab, bodySpawn.transform.position, Quaternion.Euler(-90, 90, 0));
 
-        AudioSource.PlayClipAtPoint(fallingClip, (fallingKnight as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(fallingClip, fallingKnight.position);
 
         yield return new WaitForSeconds(4.8F);
 
@@ -122,15 +122,15 @@ public class IntroEventScript : MonoBehaviour
 
         yield return new WaitForSeconds (1);
 
-        AudioSource.PlayClipAtPoint(huhClip, (knight1 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(huhClip, knight1.position);
 
         yield return new WaitForSeconds(1);
 
-        AudioSource.PlayClipAtPoint(winceClip, (knight1 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(winceClip, knight1.position);
 
         yield return new WaitForSeconds(2);
 
-        AudioSource.PlayClipAtPoint(heyClip, (knight1 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(heyClip, knight1.position);
     }
 
     virtual public IEnumerator Knight2Sounds()
@@ -141,15 +141,15 @@ public class IntroEventScript : MonoBehaviour
 
         yield return new WaitForSeconds(5.9F);
 
-        AudioSource.PlayClipAtPoint(surpriseClip, (knight2 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(surpriseClip, knight2.position);
 
         yield return new WaitForSeconds(1.5F);
 
-        AudioSource.PlayClipAtPoint(chuckleClip, (knight2 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(chuckleClip, knight2.position);
 
         yield return new WaitForSeconds(1.3F);
 
-        AudioSource.PlayClipAtPoint(thumpClip, (knight2 as Transform).transform.position);
+        AudioSource.PlayClipAtPoint(thumpClip, knight2.position);
     }
 
     public virtual void Update()

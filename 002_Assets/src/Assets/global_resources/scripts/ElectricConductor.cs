@@ -90,15 +90,15 @@ public class ElectricConductor : MonoBehaviour
 		{
 			print("Visiting node with "+connectedConductors.Count+" links");
 			visitedInSearch =true;
-			foreach(GameObject arr in connectedConductors)
+			foreach(GameObject connectedObject in connectedConductors)
 			{
-				ElectricConductor ecarr = (ElectricConductor)arr.GetComponentInChildren(typeof(ElectricConductor));
+				ElectricConductor connectedConductor = (ElectricConductor)connectedObject.GetComponentInChildren(typeof(ElectricConductor));
 				
-				if(!ecarr && !ec) print("PROBLEM: Non-conductor added to electrical network!");
+				if(!connectedConductor && !ec) print("PROBLEM: Non-conductor added to electrical network!");
 				
-				else if (ecarr.visitedInSearch) continue;
+				else if (connectedConductor.visitedInSearch) continue;
 			
-				else if(ecarr.CheckForSource()) 
+				else if(connectedConductor.CheckForSource()) 
 				{
 					visitedInSearch = false;
 					return true;

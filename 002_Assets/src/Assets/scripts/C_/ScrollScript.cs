@@ -90,23 +90,23 @@ public class ScrollScript : MonoBehaviour
 	{
 		ScrollEntry newEntry = new ScrollEntry();
 		GameObject newObject = UnityEngine.Object.Instantiate(scrawlPrefab, transform.position, Quaternion.identity) as GameObject;
-		newEntry.@object = (ScrollItem)newObject.GetComponent(typeof(ScrollItem));
-		newEntry.@object.transform.parent = scrollMeshObject.transform;
+		newEntry.item = (ScrollItem)newObject.GetComponent(typeof(ScrollItem));
+		newEntry.item.transform.parent = scrollMeshObject.transform;
 		newEntry.position = 0;
 		writtenItems.Add(newEntry);
-		lastScrawlObject = newEntry.@object;
+		lastScrawlObject = newEntry.item;
 	}
 	
 	private void AddName(string name)
 	{
 		ScrollEntry newEntry = new ScrollEntry();
 		GameObject newObject = UnityEngine.Object.Instantiate(textPrefab, transform.position, Quaternion.identity) as GameObject;
-		newEntry.@object = (ScrollItem)newObject.GetComponent(typeof(ScrollItem));
-		newEntry.@object.SetName(name);
-		newEntry.@object.transform.parent = scrollMeshObject.transform;
+		newEntry.item = (ScrollItem)newObject.GetComponent(typeof(ScrollItem));
+		newEntry.item.SetName(name);
+		newEntry.item.transform.parent = scrollMeshObject.transform;
 		newEntry.position = 0;
 		writtenItems.Add(newEntry);
-		lastTextObject = newEntry.@object;
+		lastTextObject = newEntry.item;
 	}
 	
 	private void RollUpScroll()
@@ -117,7 +117,7 @@ public class ScrollScript : MonoBehaviour
 			entry.position += lineSpacing;
 			if ((entry.position >= (preCurvedSurface + scrollRadius * Mathf.PI)))
 			{
-				UnityEngine.Object.Destroy(entry.@object.gameObject);
+				UnityEngine.Object.Destroy(entry.item.gameObject);
 				writtenItems.RemoveAt(i);
 				i--;
 			}
@@ -152,7 +152,7 @@ public class ScrollScript : MonoBehaviour
 			
 			foreach (ScrollEntry entry in writtenItems)
 			{
-				entry.@object.StopFadeIn();
+				entry.item.StopFadeIn();
 			}
 			lastScrawlObject.BeginFadeIn();
 			SetAnimationState(ScrollAnimationState.CrossingOut);
@@ -209,10 +209,10 @@ public class ScrollScript : MonoBehaviour
 		foreach (ScrollEntry entry in writtenItems)
 		{
 			float effectiveEntryPosition = entry.position + scrollRollOffset;
-			ScrollItem scrollItem = entry.@object.GetComponent(typeof(ScrollItem)) as ScrollItem;
+			ScrollItem scrollItem = entry.item.GetComponent(typeof(ScrollItem)) as ScrollItem;
 			if (!scrollItem)
 			{
-				Debug.LogError("ScrollScript: entry for object " + entry.@object + " cannot find a ScrollItem component");
+				Debug.LogError("ScrollScript: entry for object " + entry.item + " cannot find a ScrollItem component");
 			}
 			
 			Vector3 localPosition = new Vector3(0, 0, 0);
@@ -230,15 +230,15 @@ public class ScrollScript : MonoBehaviour
 				localRotation.x = (scrollPositionRadian * 360) / (2 * Mathf.PI);
 			}
 			
-			entry.@object.transform.position = entry.@object.transform.parent.position + localPosition;
-			entry.@object.transform.localEulerAngles = localRotation + scrollItem.rotationOffset;
+			entry.item.transform.position = entry.item.transform.parent.position + localPosition;
+			entry.item.transform.localEulerAngles = localRotation + scrollItem.rotationOffset;
 		}
 	}
 	
 	[System.Serializable]
 	private class ScrollEntry
 	{
-		public ScrollItem @object;
+		public ScrollItem item;
 		public float position;
 	}
 	

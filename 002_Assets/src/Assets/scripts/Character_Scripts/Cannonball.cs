@@ -15,7 +15,7 @@ public class Cannonball : Controller
 	// Set by the launcher
 	private Vector3 direction = Vector3.up;
 	private float disintegrationTime = 0.1f;
-	private float richochetSpeedReduction = 0.4F;
+	private float ricochetSpeedReduction = 0.4F;
 	private float speed = 50;
 	private bool fired = false;
 	private KnightDeaths knightDeaths;
@@ -88,7 +88,7 @@ public class Cannonball : Controller
 		direction = Vector3.Reflect (direction, hit.contacts [0].normal);
 		direction.z = 0;
 		direction.Normalize ();
-		speed *= richochetSpeedReduction;
+		speed *= ricochetSpeedReduction;
 		
 		// Ricochet works once
 		ricochet = false;

@@ -10,7 +10,7 @@ public class KnightDeaths : MonoBehaviour
     public virtual void Awake()
     {
         weapon = Util.FindChildRecursive(transform, "KnightWeaponDummy");
-        Transform transform2 = weapon ? weapon.parent : null;
+        Transform weaponParent = weapon ? weapon.parent : null;
         if (weapon)
         {
             weapon.parent = null;
@@ -22,20 +22,20 @@ public class KnightDeaths : MonoBehaviour
         controller = (HumanoidController)GetComponent(typeof(HumanoidController));
         if (weapon)
         {
-            weapon.parent = transform2;
+            weapon.parent = weaponParent;
         }
     }
 
     public virtual void PlayDeathSound()
     {
-        var flag = true;
+        var isMale = true;
         var knightComponents = controller.GetKnightParts();
         if (knightComponents != null)
         {
-            flag = knightComponents.GetIsMale();
+            isMale = knightComponents.GetIsMale();
         }
 
-        audio.clip = SoundUtilities.GetDeathSound(flag);
+        audio.clip = SoundUtilities.GetDeathSound(isMale);
         audio.PlayOneShot(audio.clip);
     }
 
@@ -86,8 +86,7 @@ public class KnightDeaths : MonoBehaviour
         enumerator = childRenderers.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            var obj = enumerator.Current;
-            var child = (Renderer)obj;
+            var child = (Renderer)enumerator.Current;
             child.enabled = input;
         }
 
@@ -125,27 +124,26 @@ public class KnightDeaths : MonoBehaviour
         var enumerator = UnityRuntimeServices.GetEnumerator(new UnityScript.Lang.Array(weaponDummy));
         while (enumerator.MoveNext())
         {
-            var transform2 = (Transform)enumerator.Current;
-            UnityRuntimeServices.Update(enumerator, transform2);
-            var weaponPart = transform2;
+            var weaponPart = (Transform)enumerator.Current;
+            UnityRuntimeServices.Update(enumerator, weaponPart);
             if (weaponPart.parent != weaponDummy)
             {
                 continue; // another drop of this death has taken it
             }
 
             weaponPart.renderer.enabled = true;
-            weaponPart.transform.parent = null;
+            weaponPart.parent = null;
             yield return new WaitForSeconds(timeToDrop);
-            var body = (Rigidbody)weaponPart.gameObject.AddComponent("Rigidbody");
-            body.mass = .1f;
-            body.angularDrag = 0;
-            body.maxAngularVelocity = 40;
+            var weaponBody = (Rigidbody)weaponPart.gameObject.AddComponent("Rigidbody");
+            weaponBody.mass = .1f;
+            weaponBody.angularDrag = 0;
+            weaponBody.maxAngularVelocity = 40;
             weaponPart.collider.enabled = true;
-            body.AddForce(
+            weaponBody.AddForce(
                 UnityEngine.Random.insideUnitSphere *
                 dropVelocity +
                 new Vector3(0, dropVelocity, 0), ForceMode.VelocityChange);
-            body.AddTorque(
+            weaponBody.AddTorque(
                 UnityEngine.Random.insideUnitSphere * dropSpin, ForceMode.VelocityChange);
             Destroy(weaponPart.gameObject, 30);
         }
@@ -225,15 +223,13 @@ public class KnightDeaths : MonoBehaviour
         }
         else
         {
-            var position = transform.position;
-            var identity = Quaternion.identity;
             Transform corpse = null;
             if (body)
             {
                 corpse = (Transform)Instantiate(
                     body,
                     transform.Find("KnightBiped").position,
-                    identity);
+                    Quaternion.identity);
                 var knightComponents = controller.GetKnightParts();
                 knightComponents.SetWeaponPrefab(null);
                 KnightSwapping.GetNextKnight(corpse.transform, knightComponents);
@@ -249,10 +245,10 @@ public class KnightDeaths : MonoBehaviour
 
     public virtual void Dismember()
     {
-        var transform = OnDeathLeaveBody();
-        if (transform)
+        var corpse = OnDeathLeaveBody();
+        if (corpse)
         {
-            transform.BroadcastMessage("Dismember", SendMessageOptions.DontRequireReceiver);
+            corpse.BroadcastMessage("Dismember", SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -272,13 +268,12 @@ public class KnightDeaths : MonoBehaviour
         enumerator = dst.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            var obj = enumerator.Current;
-            var transform2 = (Transform)obj;
-            UnityRuntimeServices.Update(enumerator, obj);
-            var transform3 = src.Find(transform2.name);
-            if (transform3)
+            var dstChild = (Transform)enumerator.Current;
+            UnityRuntimeServices.Update(enumerator, dstChild);
+            var srcChild = src.Find(dstChild.name);
+            if (srcChild)
             {
-                CopyTransformsRecurse(transform3, transform2);
+                CopyTransformsRecurse(srcChild, dstChild);
             }
         }
     }
@@ -290,8 +285,8 @@ public class KnightDeaths : MonoBehaviour
             return;
         }
 
-        var transform = OnDeathLeaveBody();
-        var corpseController = transform ? (CorpseController)transform.GetComponent(typeof(CorpseController)) : null;
+        var corpse = OnDeathLeaveBody();
+        var corpseController = corpse ? (CorpseController)corpse.GetComponent(typeof(CorpseController)) : null;
         if (corpseController)
         {
             corpseController.SendMessage("Freeze", SendMessageOptions.DontRequireReceiver);
@@ -307,14 +302,14 @@ public class KnightDeaths : MonoBehaviour
         }
         else
         {
-            var transform = OnDeathLeaveBody();
-            var corpseController = transform ? (CorpseController)transform.GetComponent(typeof(CorpseController)) : null;
+            var corpse = OnDeathLeaveBody();
+            var corpseController = corpse ? (CorpseController)corpse.GetComponent(typeof(CorpseController)) : null;
             if (corpseController)
             {
                 corpseController.AttachBody(obj);
             }
 
-            result = transform;
+            result = corpse;
         }
 
         return result;
@@ -328,10 +323,10 @@ public class KnightDeaths : MonoBehaviour
         }
 
         StartCoroutine(DropWeapon(0, 0, .7f));
-        var transform = OnDeathLeaveBody();
-        if (transform)
+        var corpse = OnDeathLeaveBody();
+        if (corpse)
         {
-            transform.SendMessage("Burn", SendMessageOptions.DontRequireReceiver);
+            corpse.SendMessage("Burn", SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -344,14 +339,14 @@ public class KnightDeaths : MonoBehaviour
 
         var deathEffect = (DeathEffect)effect.GetComponent(typeof(DeathEffect));
         StartCoroutine(DropWeapon(deathEffect.dropVelocity, deathEffect.dropSpin, deathEffect.timeToDrop));
-        var transform = OnDeathLeaveBody();
-        if (!transform)
+        var corpse = OnDeathLeaveBody();
+        if (!corpse)
         {
             return;
         }
 
-        var gameObject = (GameObject)Instantiate(effect, transform.transform.position, Quaternion.identity);
-        transform.transform.parent = gameObject.transform;
+        var effectInstance = (GameObject)Instantiate(effect, corpse.position, Quaternion.identity);
+        corpse.parent = effectInstance.transform;
     }
 
     public virtual void Crush()

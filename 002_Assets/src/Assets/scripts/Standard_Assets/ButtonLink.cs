@@ -36,9 +36,9 @@ public class ButtonLink : MonoBehaviour
 		}
 	}
 
-	public virtual void UpdateTriggeredObjects( bool flag  ){
+	public virtual void UpdateTriggeredObjects( bool on  ){
 		foreach( GameObject x in triggeredObjects ){
-			if (flag){
+			if (on){
 				x.SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
 			} else {
 				x.SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
@@ -46,9 +46,9 @@ public class ButtonLink : MonoBehaviour
 		}
 	}	
 	
-	public virtual void SetAllButtons(bool flag) {
+	public virtual void SetAllButtons(bool on) {
 		foreach( ButtonTrigger n in buttonTriggers ){
-			if (flag){
+			if (on){
 				n.PlayTriggered();
 			} else {
 				n.PlayUnTriggered();

@@ -34,12 +34,10 @@ public class NextLevelLoader : MonoBehaviour
 			{
 				yield break;
 			}
-			KnightController controller = knightController;
-			
 			MainController.AllowPause( false );
 			
 			nextLevelReached = true;
-			controller.SetControllable( false );
+			knightController.SetControllable( false );
 			audio.Play();
 			CameraScrolling cameraScript = Camera.main.GetComponent<CameraScrolling>();
 			if( grabEffect )

@@ -513,8 +513,7 @@ public static void WriteName(KnightComponents parts){
 //all the models are imported from the Resources folder
 //the folder is in assets /resources/KnightSkins
 public static System.Object[] GetModelList(){
-	System.Object[] model = Resources.LoadAll("KnightSkins", typeof(GameObject));
-	return model;
+	return Resources.LoadAll("KnightSkins", typeof(GameObject));
 }
 
 //this is just code that picks a random model name for each body part
@@ -585,9 +584,9 @@ public static Array GetOrderedBoneList(Transform model, Transform[] newBones){
 public static string GetKnightName(bool isMale){
 	Array titleMale = new object[][]{new object[]{0.5f, adjectives}, new object[]{0.8f, maleTitles}, new object[]{1, maleFirst}, new object[]{0.6f, lastName}, new object[]{0.3f, genericEnd}, new object[]{0.3f, maleEnd}}
 	;
-	Array titlefeMale = new object[][]{new object[]{0.5f, adjectives}, new object[]{0.8f, femaleTitles}, new object[]{1, femaleFirst}, new object[]{0.6f, lastName}, new object[]{0.3f, genericEnd}, new object[]{0.3f, femaleEnd}}
+	Array titleFemale = new object[][]{new object[]{0.5f, adjectives}, new object[]{0.8f, femaleTitles}, new object[]{1, femaleFirst}, new object[]{0.6f, lastName}, new object[]{0.3f, genericEnd}, new object[]{0.3f, femaleEnd}}
 	;
-	Array titleselect = !isMale ? titlefeMale : titleMale;
+	Array titleselect = !isMale ? titleFemale : titleMale;
 	
 	Array selected = new Array();
 	foreach (object[] section in titleselect) {

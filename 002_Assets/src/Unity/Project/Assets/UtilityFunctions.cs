@@ -38,7 +38,7 @@ public class Util : MonoBehaviour {
 	}
 	
 	public static GameObject GetKnight(){
-		return GameObject.FindGameObjectWithTag("Player") as GameObject;
+		return GameObject.FindGameObjectWithTag("Player");
 	}
 	
 	public static Transform FindChildRecursive(Transform root, string name){
@@ -46,8 +46,8 @@ public class Util : MonoBehaviour {
 			return root;
 		
 		//recursively check for this object.
-		foreach(Transform child in root as Transform){
-			Transform correctObject = FindChildRecursive(child as Transform, name);
+		foreach(Transform child in root){
+			Transform correctObject = FindChildRecursive(child, name);
 			if(correctObject)
 				return correctObject;
 		}
@@ -66,8 +66,8 @@ public class Util : MonoBehaviour {
 			children.Add(root);
 		
 		//recursively check for this object.
-		foreach(Transform child in root as Transform)
-			FindChildrenRecursive_RECURSE(child as Transform, name, children);
+		foreach(Transform child in root)
+			FindChildrenRecursive_RECURSE(child, name, children);
 	}
 	
 	public static bool VectorsAreSame(Vector3 a, Vector3 b){

@@ -57,25 +57,25 @@ public class ConveyorController : Controller, ITrap{
 		prefabObjectList = new Array();
 		Component[] sceneTransforms = GetComponentsInChildren(typeof(Transform));
 		for (int objecti=0, objecti_max=conveyorObjectsList.Length; objecti<objecti_max; objecti++){
-			if (!((ConveyorController.ConveyorAttachInfo)conveyorObjectsList[objecti]).@object)
+			if (!conveyorObjectsList[objecti].@object)
 				continue;
 			bool existing = false;
 			for (int sceneTransformi=0, sceneTransformi_max=sceneTransforms.Length; sceneTransformi<sceneTransformi_max; sceneTransformi++)
-				if (sceneTransforms[sceneTransformi].name == ((ConveyorController.ConveyorAttachInfo)conveyorObjectsList[objecti]).@object.name)
+				if (sceneTransforms[sceneTransformi].name == conveyorObjectsList[objecti].@object.name)
 				{
-					existingObjectList.Push(((ConveyorController.ConveyorAttachInfo)conveyorObjectsList[objecti]));
+					existingObjectList.Push(conveyorObjectsList[objecti]);
 					existing = true;
 					break;
 				}
 			if (!existing)
-				prefabObjectList.Push(((ConveyorController.ConveyorAttachInfo)conveyorObjectsList[objecti]));
+				prefabObjectList.Push(conveyorObjectsList[objecti]);
 		}
 	}
 	public virtual float  GetPatternLength (){
 		float patternSize = 0;
-		Vector3 boundingSize = ((GameObject)dummyPrefab.gameObject).renderer.bounds.size;
+		Vector3 boundingSize = dummyPrefab.gameObject.renderer.bounds.size;
 		foreach (ConveyorController.ConveyorAttachInfo pre in prefabObjectList){
-			if (((GameObject)pre.@object.gameObject).renderer)
+			if (pre.@object.gameObject.renderer)
 				patternSize += pre.@object.renderer.bounds.size.x;
 			else
 				patternSize += boundingSize.x;
@@ -114,20 +114,20 @@ public class ConveyorController : Controller, ITrap{
 	}
 	public virtual void  CreateAttachedObjectsFromPrefabs (ConveyorController.ConveyorAttachInfo prefab, int itemCount){
 		prefab.dummy = (Transform)GameObject.Instantiate(dummyPrefab, Vector3.zero, Quaternion.identity);
-		((GameObject)prefab.dummy.gameObject).transform.parent = ((GameObject)gameObject).transform;
+		prefab.dummy.parent = transform;
 		Quaternion rot = Quaternion.identity;
 		rot.eulerAngles = prefab.rotation;
 		if (prefab.@object) {
 			prefab.@object = (Transform)GameObject.Instantiate(prefab.@object, prefab.position, rot);
-			((GameObject)prefab.@object.gameObject).transform.parent = ((GameObject)prefab.dummy.gameObject).transform;
+			prefab.@object.parent = prefab.dummy;
 			if (attachedObjectButton != null)
-				attachedObjectButton.SendMessage("AddToTriggeredObjects", ((GameObject)prefab.@object.gameObject), SendMessageOptions.DontRequireReceiver);
+				attachedObjectButton.SendMessage("AddToTriggeredObjects", prefab.@object.gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 		prefab.cycleOffset = (1f/prefabObjects.Length)*itemCount;
 	}
 	public virtual void  CreateConnector (ConveyorController.ConveyorAttachInfo currentEntry, ConveyorController.ConveyorAttachInfo lastEntry){
 		Transform newObj = (Transform)GameObject.Instantiate(connectorPrefab, new Vector3(0,0,0), Quaternion.identity);
-		((GameObject)newObj.gameObject).transform.parent = ((GameObject)currentEntry.dummy.gameObject).transform;
+		newObj.parent = currentEntry.dummy;
 		newObj.SendMessage("SetTarget",lastEntry.dummy);
 	}
 	public virtual void  AttachExistingObjects (){
@@ -143,24 +143,23 @@ public class ConveyorController : Controller, ITrap{
 					AttachObject(existingObjects[objecti], prevPrefab);
 					continue;
 				}
-				if (((ConveyorController.ConveyorAttachInfo)prefabObjects[prefabi]).cycleOffset == 0)
+				if (prefabObjects[prefabi].cycleOffset == 0)
 					continue;
 				prevPrefab = prefabObjects[prefabi];
 			}
 		}
-		return ;
 	}
 	public virtual void  AttachObject (ConveyorController.ConveyorAttachInfo existingObj, ConveyorController.ConveyorAttachInfo conveyorPart){
 		Quaternion rot = Quaternion.identity;
 		rot.eulerAngles = existingObj.rotation;
-		((GameObject)existingObj.@object.gameObject).transform.position = ((GameObject)conveyorPart.dummy.gameObject).transform.position;
-		((GameObject)existingObj.@object.gameObject).transform.rotation = rot;
-		((GameObject)existingObj.@object.gameObject).transform.parent = ((GameObject)conveyorPart.dummy.gameObject).transform;
+		existingObj.@object.position = conveyorPart.dummy.position;
+		existingObj.@object.rotation = rot;
+		existingObj.@object.parent = conveyorPart.dummy;
 	}
 	public virtual void  DestroyExistingObjects (){
 		for (int prefabi=0, prefabi_max=prefabObjects.Length; prefabi<prefabi_max; prefabi++){
-			UnityEngine.Object.Destroy(((GameObject)prefabObjects[prefabi].@object.gameObject));
-			UnityEngine.Object.Destroy(((GameObject)prefabObjects[prefabi].dummy.gameObject));
+			UnityEngine.Object.Destroy(prefabObjects[prefabi].@object.gameObject);
+			UnityEngine.Object.Destroy(prefabObjects[prefabi].dummy.gameObject);
 		}
 		prefabObjects = new ConveyorController.ConveyorAttachInfo[0];
 	}
@@ -223,12 +222,12 @@ public class ConveyorController : Controller, ITrap{
 		return sign * right*.5f*straightLength + (up*radius*Mathf.Cos(angle) + right*radius*Mathf.Sin(angle));
 	}
 	public virtual void  MoveConveyorObjects (ConveyorController.ConveyorAttachInfo entry, Vector3 position, float angle){
-		entry.dummy.rigidbody.MovePosition(((GameObject)gameObject).transform.TransformPoint(position));
+		entry.dummy.rigidbody.MovePosition(transform.TransformPoint(position));
 		if (!rotateChildren)
 			angle = 0;
 		Vector3 euler = new Vector3(0,0,angle); 
 		Quaternion rotate = Quaternion.Euler(euler); 
-		entry.dummy.rigidbody.MoveRotation(((GameObject)gameObject).transform.rotation * rotate);
+		entry.dummy.rigidbody.MoveRotation(transform.rotation * rotate);
 	}
 	[System.Serializable]
 	public class ConveyorAttachInfo{

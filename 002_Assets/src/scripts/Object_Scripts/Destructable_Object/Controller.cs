@@ -7,9 +7,9 @@ public class DestructableObject : MonoBehaviour {
 	public  float  fadeTime =  1.0f;
 	
 	public virtual void  Burn (){
-		if (((GameObject)gameObject).rigidbody)
-			((GameObject)gameObject).rigidbody.isKinematic = false;
+		if (gameObject.rigidbody)
+			gameObject.rigidbody.isKinematic = false;
 		if (destroyObject) 
-			UnityEngine.Object.Destroy(((GameObject)gameObject), fadeTime);
+			UnityEngine.Object.Destroy(gameObject, fadeTime);
 	}
 }

@@ -5,6 +5,6 @@ using UnityScript.Lang;
 public class EatableObject : MonoBehaviour {
 	
 	public virtual void  Eat (){
-	 	UnityEngine.Object.Destroy(((GameObject)gameObject));
+	 	UnityEngine.Object.Destroy(gameObject);
 	}
 }

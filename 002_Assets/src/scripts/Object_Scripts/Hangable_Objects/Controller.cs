@@ -8,12 +8,12 @@ public class HangableObject : MonoBehaviour {
 	public  float horizontalTolerance =  0.5f;
 	
 	void  OnTriggerStay ( Collider hit  ){
-		Vector3 difference = ((Component)hit).transform.position - (transform.position + offset);
+		Vector3 difference = hit.transform.position - (transform.position + offset);
 		if (Mathf.Abs(difference.x) >= horizontalTolerance)
 			return;
 		if (Mathf.Abs(difference.y) >= verticalTolerance)
 			return;
-		((GameObject)((Component)hit).gameObject).SendMessage("HitHangableObject", transform, SendMessageOptions.DontRequireReceiver);
+		hit.gameObject.SendMessage("HitHangableObject", transform, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	void  OnCollisionStay ( Collision hit  ){

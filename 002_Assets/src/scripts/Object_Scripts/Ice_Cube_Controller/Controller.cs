@@ -20,11 +20,11 @@ public class IceCubeController : Controller {
 	}
 
 	void  OnCollisionStay ( Collision hit  ){
-		for (int pinte=0, pinte_max=hit.contacts.Length; pinte<pinte_max; pinte++){
-			if (Mathf.Abs(hit.contacts[pinte].normal.x) <= 0.01f){continue;}
-			if (Util.VectorsAreSame(t.up, hit.contacts[pinte].normal ) ){continue;}
-			if (Util.IsKnight(hit.contacts[pinte].otherCollider) ){continue;}
-			((Component)this).rigidbody.velocity = Vector3.zero;
+		for (int i=0, contactCount=hit.contacts.Length; i<contactCount; i++){
+			if (Mathf.Abs(hit.contacts[i].normal.x) <= 0.01f){continue;}
+			if (Util.VectorsAreSame(t.up, hit.contacts[i].normal ) ){continue;}
+			if (Util.IsKnight(hit.contacts[i].otherCollider) ){continue;}
+			rigidbody.velocity = Vector3.zero;
 			canMove = false;
 			return;
 		}

@@ -31,7 +31,7 @@ public class MEC_Button : MonoBehaviour {
 			colliderCount.Remove(null);
 			for (int i = 0; i < colliderCount.Count; i++){
 				Collider col = colliderCount[i] as Collider;
-				if (!col || Util.IsKnightDying( ((Component)col).transform ) ){
+				if (!col || Util.IsKnightDying( col.transform ) ){
 					colliderCount.RemoveAt(i--);
 				}
 			}
@@ -63,7 +63,7 @@ public class MEC_Button : MonoBehaviour {
 	
 		public  void  UpdateTriggeredObjects (){
 		for (int objecti=0, objecti_max=triggeredObjects.Length; objecti<objecti_max; objecti++){
-				if (!((GameObject)triggeredObjects[objecti]))
+				if (!triggeredObjects[objecti])
 				continue;
 			if (triggered)
 				triggeredObjects[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
@@ -71,18 +71,18 @@ public class MEC_Button : MonoBehaviour {
 				triggeredObjects[objecti].SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
 		}		
 		for (int objecti=0, objecti_max=internalTriggers.Length; objecti<objecti_max; objecti++){
-				if (!((GameObject)internalTriggers[objecti]))
+				if (!internalTriggers[objecti])
 				continue;
 			if (triggered)
-				((GameObject)internalTriggers[objecti]).SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
+				internalTriggers[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
 			else
-				((GameObject)internalTriggers[objecti]).SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
+				internalTriggers[objecti].SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
 		}		
 		if (triggered)
 			PlayTriggered();
 		else
 			PlayUnTriggered();
-		AudioSource.PlayClipAtPoint( buttonSound, ((Component)this).transform.position );
+		AudioSource.PlayClipAtPoint( buttonSound, transform.position );
 	}
 	
 		public  void  PlayTriggered (){

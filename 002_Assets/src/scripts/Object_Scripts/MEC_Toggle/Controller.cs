@@ -25,12 +25,12 @@ public class MEC_Toggle : MonoBehaviour {
 			if (startDisabled){
 		       	triggered = true;
 				for (int objecti=0, objecti_max=internalTriggers.Length; objecti<objecti_max; objecti++){
-				if (!((GameObject)internalTriggers[objecti]))
+				if (!internalTriggers[objecti])
 					continue;
 				if (triggered){
-					((GameObject)internalTriggers[objecti]).SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
+					internalTriggers[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
 				}else{
-					((GameObject)internalTriggers[objecti]).SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
+					internalTriggers[objecti].SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
 				}
 			}					}
 		}
@@ -46,7 +46,7 @@ public class MEC_Toggle : MonoBehaviour {
 			colliderCount.Remove(null);
 			for (int i = 0; i < colliderCount.Count; i++){
 				Collider col = colliderCount[i] as Collider;
-				if (!col || Util.IsKnightDying( ((Component)col).transform ) ){
+				if (!col || Util.IsKnightDying( col.transform ) ){
 					colliderCount.RemoveAt(i--);
 				}
 			}
@@ -68,7 +68,7 @@ public class MEC_Toggle : MonoBehaviour {
 		public  void  UpdateTriggeredObjects (){
 		animator.SetBool("EventCycle", true);
 		for (int objecti=0, objecti_max=triggeredObjects.Length; objecti<objecti_max; objecti++){
-				if (!((GameObject)triggeredObjects[objecti]))
+				if (!triggeredObjects[objecti])
 				continue;
 			if (triggered != startDisabled){
 				triggeredObjects[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
@@ -80,17 +80,17 @@ public class MEC_Toggle : MonoBehaviour {
 			PlayTriggered();
 		else
 			PlayUnTriggered();
-		AudioSource.PlayClipAtPoint( buttonSound, ((Component)this).transform.position );
+		AudioSource.PlayClipAtPoint( buttonSound, transform.position );
 	}
 	
 	public  void  UpdateSecondaryObjects ( bool triggerVal  ){
 		for (int objecti=0, objecti_max=internalTriggers.Length; objecti<objecti_max; objecti++){
-				if (!((GameObject)internalTriggers[objecti]))
+				if (!internalTriggers[objecti])
 				continue;
 			if (triggerVal){
-				((GameObject)internalTriggers[objecti]).SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
+				internalTriggers[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
 			}else{
-				((GameObject)internalTriggers[objecti]).SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
+				internalTriggers[objecti].SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

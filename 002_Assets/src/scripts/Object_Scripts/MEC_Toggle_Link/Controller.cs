@@ -32,9 +32,9 @@ public class MEC_Toggle_Link : MonoBehaviour {
 		}
 	}
 	
-	 public virtual void  UpdateTriggeredObjects ( bool flag  ){
+	 public virtual void  UpdateTriggeredObjects ( bool on  ){
 		for (int objecti=0, objecti_max=triggeredObjects.Length; objecti<objecti_max; objecti++){
-			if (flag){
+			if (on){
 				triggeredObjects[objecti].SendMessage("InputOn", SendMessageOptions.DontRequireReceiver);
 			}else{
 				triggeredObjects[objecti].SendMessage("InputOff", SendMessageOptions.DontRequireReceiver);
@@ -42,9 +42,9 @@ public class MEC_Toggle_Link : MonoBehaviour {
 		}
 	}
 	
-	 public virtual void  SetAllButtons ( bool flag  ){
+	 public virtual void  SetAllButtons ( bool on  ){
 		for (int buttonTriggeri=0, buttonTriggeri_max=buttonTriggers.Length; buttonTriggeri<buttonTriggeri_max; buttonTriggeri++){
-			if (flag != buttonTriggers[buttonTriggeri].startDisabled){
+			if (on != buttonTriggers[buttonTriggeri].startDisabled){
 				buttonTriggers[buttonTriggeri].PlayTriggered();
 			}else{
 				buttonTriggers[buttonTriggeri].PlayUnTriggered();
