@@ -152,8 +152,8 @@ public class DisintegrateObject : DeathEffect
 		
 		// Get total size of vertex arrays
 		int vertexCount = 0;
-		foreach (Vector3[] ps in unsortedVertexList) {
-			vertexCount += ps.Length;
+		foreach (Vector3[] positions in unsortedVertexList) {
+			vertexCount += positions.Length;
 		}
 		
 		// Fill the array with all vertices, which we then sort so they can be looked up by disintegrationPosition
@@ -161,14 +161,14 @@ public class DisintegrateObject : DeathEffect
 		int meshVertexIndex = 0;
 		for (int arrayIndex = 0; arrayIndex < unsortedVertexList.Count; arrayIndex++) {
 			// Retrieve position and colour arrays
-			Vector3[] ps = (Vector3[])unsortedVertexList [arrayIndex];
-			Color[] ps2 = (Color[])unsortedVertexColourList [arrayIndex];
+			Vector3[] positions = (Vector3[])unsortedVertexList [arrayIndex];
+			Color[] colours = (Color[])unsortedVertexColourList [arrayIndex];
 			
 			// Handle ashed position and normal
-			for (int subIndex = 0; subIndex < ps.Length; subIndex++) {
-				meshVertices [meshVertexIndex].position = ps [subIndex];
+			for (int subIndex = 0; subIndex < positions.Length; subIndex++) {
+				meshVertices [meshVertexIndex].position = positions [subIndex];
 				meshVertices [meshVertexIndex].normal = new Vector3 (0, 1, 0);
-				meshVertices [meshVertexIndex].color = ps2 [subIndex];
+				meshVertices [meshVertexIndex].color = colours [subIndex];
 				meshVertexIndex++;
 			}
 		}

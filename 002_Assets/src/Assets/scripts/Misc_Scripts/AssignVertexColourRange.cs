@@ -7,9 +7,9 @@ public class AssignVertexColourRange : MonoBehaviour
 {
     public virtual void Start()
     {
-        var components = GetComponentsInChildren(typeof(MeshFilter));
-        var components2 = GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        if (components.Length == 0 && components2.Length == 0)
+        var meshFilters = GetComponentsInChildren(typeof(MeshFilter));
+        var skinnedMeshRenderers = GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+        if (meshFilters.Length == 0 && skinnedMeshRenderers.Length == 0)
         {
             Debug.LogWarning("AssignVertexColourRange couldn't find any meshes!");
             return;
@@ -17,10 +17,10 @@ public class AssignVertexColourRange : MonoBehaviour
 
         bounds.center = transform.position;
         bounds.extents = new Vector3(.1f, .1f, .1f);
-        if (components != null)
+        if (meshFilters != null)
         {
             System.Collections.IEnumerator enumerator;
-            enumerator = components.GetEnumerator();
+            enumerator = meshFilters.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 var meshFilter = (MeshFilter)enumerator.Current;
@@ -36,37 +36,34 @@ public class AssignVertexColourRange : MonoBehaviour
             }
         }
 
-        if (components2 != null)
+        if (skinnedMeshRenderers != null)
         {
             System.Collections.IEnumerator enumerator2;
-            enumerator2 = components2.GetEnumerator();
+            enumerator2 = skinnedMeshRenderers.GetEnumerator();
             while (enumerator2.MoveNext())
             {
-                var component = (Component)enumerator2.Current;
-                var skinnedMeshRenderer = component as SkinnedMeshRenderer;
+                var skinnedMeshRenderer = (SkinnedMeshRenderer)enumerator2.Current;
                 bounds.Encapsulate(skinnedMeshRenderer.bounds);
             }
         }
 
-        if (components != null)
+        if (meshFilters != null)
         {
             System.Collections.IEnumerator enumerator3;
-            enumerator3 = components.GetEnumerator();
+            enumerator3 = meshFilters.GetEnumerator();
             while (enumerator3.MoveNext())
             {
-                var component = (Component)enumerator3.Current;
-                ApplyToSimpleMesh(component as MeshFilter, bounds);
+                ApplyToSimpleMesh(enumerator3.Current as MeshFilter, bounds);
             }
         }
 
-        if (components2 != null)
+        if (skinnedMeshRenderers != null)
         {
             System.Collections.IEnumerator enumerator4;
-            enumerator4 = components2.GetEnumerator();
+            enumerator4 = skinnedMeshRenderers.GetEnumerator();
             while (enumerator4.MoveNext())
             {
-                var component = (Component)enumerator4.Current;
-                ApplyToSkinnedMesh(component as SkinnedMeshRenderer, bounds);
+                ApplyToSkinnedMesh(enumerator4.Current as SkinnedMeshRenderer, bounds);
             }
         }
     }
@@ -84,79 +81,74 @@ public class AssignVertexColourRange : MonoBehaviour
         skinnedMesh.BakeMesh(mesh);
         var vertices = mesh.vertices;
         Destroy(mesh);
-        int num;
-        int num2;
-        Vector3[] array;
-        var array2 = vertices;
-        for (num = 0, num2 = array2.Length, array = array2; num < num2; num++)
+        for (var i = 0; i < vertices.Length; i++)
         {
-            ref var ptr = ref array[num];
-            ptr = skinnedMesh.transform.TransformPoint(array[num]) - transform.position;
+            vertices[i] = skinnedMesh.transform.TransformPoint(vertices[i]) - transform.position;
         }
 
         posedMeshVertices.Add(vertices);
         bounds.center = bounds.center - transform.position;
         var colours = ApplyVertexGradientToVertices(vertices, bounds);
         posedMeshColours.Add(colours);
-        var mesh2 = (Mesh)Instantiate(skinnedMesh.sharedMesh);
-        mesh2.colors = colours;
-        skinnedMesh.sharedMesh = mesh2;
+        var colouredMesh = (Mesh)Instantiate(skinnedMesh.sharedMesh);
+        colouredMesh.colors = colours;
+        skinnedMesh.sharedMesh = colouredMesh;
     }
 
     private void ApplyVertexGradient(Mesh mesh, Bounds bounds, Transform meshTransform)
     {
-        var array = new Color[mesh.vertices.Length];
-        var num = Vector3.Distance(bounds.center, bounds.min);
+        var colours = new Color[mesh.vertices.Length];
+        var cornerDistance = Vector3.Distance(bounds.center, bounds.min);
         for (var i = 0; i < mesh.vertices.Length; i++)
         {
-            var vector = meshTransform.TransformPoint(mesh.vertices[i]) - transform.position;
-            var num2 = 0f;
+            var vertex = meshTransform.TransformPoint(mesh.vertices[i]) - transform.position;
+            var gradientPosition = 0f;
             switch (distributionType)
             {
                 case VertexDistributionType.TopToBottom:
-                    num2 = (bounds.max.y - vector.y) / bounds.size.y;
+                    gradientPosition = (bounds.max.y - vertex.y) / bounds.size.y;
                     break;
                 case VertexDistributionType.LeftToRight:
-                    num2 = (bounds.max.x - vector.x) / bounds.size.x;
+                    gradientPosition = (bounds.max.x - vertex.x) / bounds.size.x;
                     break;
                 case VertexDistributionType.FromCenter:
-                    num2 = 1 - Vector3.Distance(bounds.center, vector) / num;
+                    gradientPosition = 1 - Vector3.Distance(bounds.center, vertex) / cornerDistance;
                     break;
             }
 
-            num2 += UnityEngine.Random.Range(-colourVariation, colourVariation);
-            array[i] = Color.Lerp(firstColor, secondColor, transition.Evaluate(num2));
+            gradientPosition += UnityEngine.Random.Range(-colourVariation, colourVariation);
+            colours[i] = Color.Lerp(firstColor, secondColor, transition.Evaluate(gradientPosition));
         }
 
-        mesh.colors = array;
+        mesh.colors = colours;
     }
 
     private Color[] ApplyVertexGradientToVertices(Vector3[] vertices, Bounds bounds)
     {
-        var array = new Color[vertices.Length];
-        var num = Vector3.Distance(bounds.center, bounds.min);
+        var colours = new Color[vertices.Length];
+        var cornerDistance = Vector3.Distance(bounds.center, bounds.min);
         for (var i = 0; i < vertices.Length; i++)
         {
-            var vector = vertices[i];
-            var num2 = 0f;
+            var vertex = vertices[i];
+            var gradientPosition = 0f;
             switch (distributionType)
             {
                 case VertexDistributionType.TopToBottom:
-                    num2 = (bounds.max.y - vector.y) / bounds.size.y;
+                    gradientPosition = (bounds.max.y - vertex.y) / bounds.size.y;
                     break;
                 case VertexDistributionType.LeftToRight:
-                    num2 = (bounds.max.x - vector.x) / bounds.size.x;
+                    gradientPosition = (bounds.max.x - vertex.x) / bounds.size.x;
                     break;
                 case VertexDistributionType.FromCenter:
-                    num2 = 1 - Vector3.Distance(bounds.center, vector) / num;
+                    gradientPosition = 1 - Vector3.Distance(bounds.center, vertex) / cornerDistance;
                     break;
             }
 
-            num2 += UnityEngine.Random.Range(-colourVariation, colourVariation);
-            array[i] = Color.Lerp(firstColor, secondColor, transition.Evaluate(num2));
+            gradientPosition += UnityEngine.Random.Range(-colourVariation, colourVariation);
+            colours[i] = Color.Lerp(firstColor, secondColor, transition.Evaluate(gradientPosition));
         }
 
-        return array;
+        return colours;
     }
 
     public virtual ArrayList GetPosedMeshVertices()
@@ -173,31 +165,18 @@ public class AssignVertexColourRange : MonoBehaviour
     {
         Gizmos.DrawWireCube(bounds.center, bounds.size);
         var stepSize = .1f;
-        var stepSize2 = .02f;
-        var array = new Vector3[8];
-        ref var ptr = ref array[0];
-        ptr = new Vector3(bounds.min.x, bounds.min.y, bounds.min.z);
-        ref var ptr2 = ref array[1];
-        ptr2 = new Vector3(bounds.min.x, bounds.min.y, bounds.max.z);
-        ref var ptr3 = ref array[2];
-        ptr3 = new Vector3(bounds.min.x, bounds.max.y, bounds.min.z);
-        ref var ptr4 = ref array[3];
-        ptr4 = new Vector3(bounds.min.x, bounds.max.y, bounds.max.z);
-        ref var ptr5 = ref array[4];
-        ptr5 = new Vector3(bounds.max.x, bounds.min.y, bounds.min.z);
-        ref var ptr6 = ref array[5];
-        ptr6 = new Vector3(bounds.max.x, bounds.min.y, bounds.max.z);
-        ref var ptr7 = ref array[6];
-        ptr7 = new Vector3(bounds.max.x, bounds.max.y, bounds.min.z);
-        ref var ptr8 = ref array[7];
-        ptr8 = new Vector3(bounds.max.x, bounds.max.y, bounds.max.z);
-        int num;
-        int num2;
-        Vector3[] array2;
-        var array3 = array;
-        for (num = 0, num2 = array3.Length, array2 = array3; num < num2; num++)
+        var corners = new Vector3[8];
+        corners[0] = new Vector3(bounds.min.x, bounds.min.y, bounds.min.z);
+        corners[1] = new Vector3(bounds.min.x, bounds.min.y, bounds.max.z);
+        corners[2] = new Vector3(bounds.min.x, bounds.max.y, bounds.min.z);
+        corners[3] = new Vector3(bounds.min.x, bounds.max.y, bounds.max.z);
+        corners[4] = new Vector3(bounds.max.x, bounds.min.y, bounds.min.z);
+        corners[5] = new Vector3(bounds.max.x, bounds.min.y, bounds.max.z);
+        corners[6] = new Vector3(bounds.max.x, bounds.max.y, bounds.min.z);
+        corners[7] = new Vector3(bounds.max.x, bounds.max.y, bounds.max.z);
+        for (var i = 0; i < corners.Length; i++)
         {
-            Gizmos.DrawSphere(array2[num], stepSize);
+            Gizmos.DrawSphere(corners[i], stepSize);
         }
     }
 

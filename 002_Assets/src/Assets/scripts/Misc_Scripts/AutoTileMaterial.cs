@@ -11,12 +11,9 @@ public class AutoTileMaterial : MonoBehaviour
 
     public virtual void Awake()
     {
-        var d = transform.lossyScale.x * ScaleToTiles;
-        var vector = default(Vector2);
-        var lossyScale = transform.lossyScale;
-        vector = new Vector2(d, lossyScale.y * ScaleToTiles);
-        renderer.material.SetTextureScale("_MainTex", vector);
-        renderer.material.SetTextureScale("_BumpMap", vector);
+        var tiling = new Vector2(transform.lossyScale.x * ScaleToTiles, transform.lossyScale.y * ScaleToTiles);
+        renderer.material.SetTextureScale("_MainTex", tiling);
+        renderer.material.SetTextureScale("_BumpMap", tiling);
     }
 
     public virtual void Main()

@@ -14,8 +14,8 @@ public class CollisionSoundEffect : MonoBehaviour
     {
         if (materialType == MaterialType.STONE)
         {
-            var num = UnityEngine.Random.Range(1, 4);
-            var path = RuntimeServices.op_Addition("stone_step", num);
+            var variant = UnityEngine.Random.Range(1, 4);
+            var path = RuntimeServices.op_Addition("stone_step", variant);
             audioClip = Resources.Load(path) as AudioClip;
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class KnightComponents
@@ -24,11 +23,10 @@ public class KnightComponents
     public virtual SkinnedMeshRenderer LoadPart(string modelName, string partName)
     {
         modelName = RuntimeServices.op_Addition("KnightSkins/", modelName);
-        var gameObject = (GameObject)Resources.Load(modelName, typeof(GameObject));
-        var array = new UnityScript.Lang.Array();
-        for (var i = 0; i < gameObject.transform.childCount; i++)
+        var model = (GameObject)Resources.Load(modelName, typeof(GameObject));
+        for (var i = 0; i < model.transform.childCount; i++)
         {
-            var child = gameObject.transform.GetChild(i);
+            var child = model.transform.GetChild(i);
             var skinnedMesh = (SkinnedMeshRenderer)child.GetComponent(typeof(SkinnedMeshRenderer));
             if (skinnedMesh == null)
             {
@@ -46,12 +44,12 @@ public class KnightComponents
 
     public virtual GameObject LoadWeapon(string weaponName)
     {
-        var gameObject = (GameObject)Resources.Load(
+        var weaponPrefab = (GameObject)Resources.Load(
             RuntimeServices.op_Addition(
                 "Weapons/",
                 weaponName),
             typeof(GameObject));
-        if (gameObject == null)
+        if (weaponPrefab == null)
         {
             Debug.LogWarning(
                 RuntimeServices.op_Addition(
@@ -62,7 +60,7 @@ public class KnightComponents
             );
         }
 
-        return gameObject;
+        return weaponPrefab;
     }
 
     public virtual void SetName(string input)

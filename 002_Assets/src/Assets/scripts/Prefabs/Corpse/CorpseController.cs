@@ -172,8 +172,8 @@ public class CorpseController : Controller
 			limits.min = 0;
 			limits.max = 0.001f;
 			joint.limits = limits;
-			((Joint)joint).axis = new Vector3 (0, 0, 1);
-			((Joint)joint).connectedBody = obj.rigidbody;
+			joint.axis = new Vector3 (0, 0, 1);
+			joint.connectedBody = obj.rigidbody;
 
 			// hinge joint to attach me to the tree in Y
 			joint = (HingeJoint)rb.gameObject.AddComponent (typeof(HingeJoint));
@@ -181,8 +181,8 @@ public class CorpseController : Controller
 			limits.min = 0;
 			limits.max = 0.001f;
 			joint.limits = limits;
-			((Joint)joint).axis = new Vector3 (0, 1, 0);
-			((Joint)joint).connectedBody = obj.rigidbody;
+			joint.axis = new Vector3 (0, 1, 0);
+			joint.connectedBody = obj.rigidbody;
 		}
 		
 		if (impaleEffect)

@@ -39,12 +39,9 @@ public class KnightAnimation : MonoBehaviour
 
 	public void Update()
 	{
-		var script = this;
-
 		#region Animator
 		if (animator)
 		{
-			var state = animator.GetCurrentAnimatorStateInfo(0);
 			var velocity = controller.GetVelocity ();
 			var direction = controller.GetDirection ();
 			var input = controller.GetInputDirection ();
@@ -60,7 +57,7 @@ public class KnightAnimation : MonoBehaviour
 			animator.SetBool("PushBackward", (input.x != 0 && !(Mathf.Sign(direction.x) == Mathf.Sign(input.x))));
 			animator.SetFloat("Speed", Mathf.Abs (velocity.x));
 
-			script.ManageStateChanges ();
+			ManageStateChanges ();
 		}
 		#endregion
 	}
@@ -89,11 +86,9 @@ public class KnightAnimation : MonoBehaviour
 	}
 
 	public void DidJump(){
-		var script = this;
-		
 		lastJump = Time.time;
 		Instantiate(jumpParticle, rightFoot.transform.position, jumpParticle.rotation);
-		StartCoroutine(script.TriggerEvent ("EventJumping"));
+		StartCoroutine(TriggerEvent ("EventJumping"));
 	}
 	
 	public void DidLand(){
@@ -101,19 +96,15 @@ public class KnightAnimation : MonoBehaviour
 	}
 	
 	public void OnGrab(){
-		var script = this;
-		
 		if(controller.GetGrabStyle() == KnightController.GrabStyle.Cling)
-			StartCoroutine(script.TriggerEvent("EventClinging"));
+			StartCoroutine(TriggerEvent("EventClinging"));
 		
 		if(controller.GetGrabStyle() == KnightController.GrabStyle.Swing)
-			StartCoroutine(script.TriggerEvent("EventHanging"));
+			StartCoroutine(TriggerEvent("EventHanging"));
 	}
 	
 	public void OnRelease(){
-		var script = this;
-
-		StartCoroutine(script.TriggerEvent ("EventRelease"));
+		StartCoroutine(TriggerEvent ("EventRelease"));
 	}
 	
 	private IEnumerator TriggerEvent(string eventName){

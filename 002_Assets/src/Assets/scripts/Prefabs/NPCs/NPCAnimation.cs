@@ -18,20 +18,20 @@ public class NPCAnimation : MonoBehaviour
 		// jump clamps, fall loops, both on their own layer
 		int layerA = 1;
 
-		AnimationState jumpAnimation = animation["KnightJump"] as AnimationState;
+		AnimationState jumpAnimation = animation["KnightJump"];
 		jumpAnimation.layer = layerA;
 		jumpAnimation.speed *= jumpAnimationSpeedModifier;
 		jumpAnimation.wrapMode = WrapMode.Clamp;
 		
-		AnimationState fallAnimation = animation["KnightFall"] as AnimationState;
+		AnimationState fallAnimation = animation["KnightFall"];
 		fallAnimation.layer = layerA;
 		fallAnimation.wrapMode = WrapMode.Loop;
 		
 		// scale run and idle animation speeds
-		AnimationState runAnimation = animation["KnightRun"] as AnimationState;
+		AnimationState runAnimation = animation["KnightRun"];
 		runAnimation.speed *= runAnimationSpeedModifier;
 
-		AnimationState idleAnimation = animation["KnightIdle"] as AnimationState;
+		AnimationState idleAnimation = animation["KnightIdle"];
 		idleAnimation.speed *= idleAnimationSpeedModifier;
 	}
 	

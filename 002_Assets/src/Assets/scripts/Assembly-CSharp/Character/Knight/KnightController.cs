@@ -388,7 +388,6 @@ public class KnightController : HumanoidController {
 		ApplyJumping();
 
 		if(parentPlatform) {
-			Vector3 previousVelocity = objRigidbody.position - lastPosition;
 			Vector3 platformForce = (parentPlatform.position - lastPlatformPosition);
 			objRigidbody.MovePosition(objRigidbody.position + platformForce);
 			lastPlatformPosition = parentPlatform.position;
@@ -754,8 +753,8 @@ public class KnightController : HumanoidController {
 	public override void UnGrab () {
 		// ungrab the object
 
-		if(GetComponent(typeof(Joint)) as Joint) {
-			Destroy(GetComponent(typeof(Joint)) as Joint);
+		if(GetComponent(typeof(Joint))) {
+			Destroy(GetComponent(typeof(Joint)));
 		}
 
 		grabTarget = null;
