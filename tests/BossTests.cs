@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 25-28: the cannon, the dragon boss, NPCs and the widget, built beside the example's knight.
+// The cannon, the dragon boss, NPCs and the widget, built beside the example's knight.
 public class BossTests : GameTest
 {
 	static GameObject Thing(string name, Vector3 at, params Type[] types) { var go = new GameObject(name, types); go.transform.position = at; return go; }

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 24: the camera follows its target inside the level's bounds, shakes, visits waypoints and takes bounds from zones.
+// The camera follows its target inside the level's bounds, shakes, visits waypoints and takes bounds from zones.
 public class CameraTests : GameTest
 {
 	CameraScrolling cam;

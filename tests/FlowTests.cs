@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The game's flow (issue 11): licence, intro, menus, pause, level end, victory screen, call to action, statistics,
+// The game's flow: licence, intro, menus, pause, level end, victory screen, call to action, statistics,
 // debug shortcuts and credits, through the example's levels: 0 the intro, 1 the playable level, 2 the credits.
 public class FlowTests : GameTest
 {

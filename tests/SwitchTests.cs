@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Info = ConveyorController.ConveyorAttachInfo;
 
-// Switches, moving things and lights (jobs 20-22), in scenes built as a level joins them.
+// Switches, moving things and lights, in scenes built as a level joins them.
 public class SwitchTests : GameTest
 {
 	KnightController knight;

@@ -86,7 +86,7 @@ public partial class DragonController : Controller
 		Transform target = knight;
 
 		//get all bodies
-		Object[]bodies = GameObject.FindGameObjectsWithTag("Bodies");
+		GameObject[] bodies = GameObject.FindGameObjectsWithTag("Bodies");
 		Transform closest = null; 
 		float distance = 10000;
 		
@@ -97,7 +97,7 @@ public partial class DragonController : Controller
 		for (int i = 0; i < bodies.Length; i ++)
 		{
 			
-			GameObject body = bodies[i] as GameObject;
+			GameObject body = bodies[i];
 			//get distance
 			float d = Vector3.Distance(head.position, body.transform.position);
 			//check if the body has line of sight for the dragon to shoot them if not, do not target them.
