@@ -28,17 +28,17 @@ public class IntroEventScript : MonoBehaviour
     public Font font;
     private bool licenseAccepted;
     private SoundUtilities sound;
-    private Vector2 sp = Vector2.zero;
+    private Vector2 scrollPosition = Vector2.zero;
 
     new public virtual void Start()
     {
-        GameObject o;
+        GameObject mainControllerObject;
 
         if (!(MainController) FindObjectOfType(typeof(MainController)))
         {
-            o = new GameObject();
-            o.name = "Main Controller";
-            o.AddComponent(typeof(MainController));
+            mainControllerObject = new GameObject();
+            mainControllerObject.name = "Main Controller";
+            mainControllerObject.AddComponent(typeof(MainController));
         }
 
         licenseStyle = new GUIStyle();
@@ -299,7 +299,7 @@ public class IntroEventScript : MonoBehaviour
 
         licenseTextHeight = Mathf.Max(licenseTextHeight, height - 50);
 
-        sp = GUI.BeginScrollView(new Rect(0, 0, width - 10, height - 50), sp, new Rect(0, 0, width - 30, licenseTextHeight), false, true);
+        scrollPosition = GUI.BeginScrollView(new Rect(0, 0, width - 10, height - 50), scrollPosition, new Rect(0, 0, width - 30, licenseTextHeight), false, true);
 
         GUI.Label(new Rect(0, 0, width - 40, licenseTextHeight), README.text, licenseStyle);
 
@@ -408,7 +408,7 @@ public class IntroEventScript : MonoBehaviour
             menuOptions[j] = "Level#" + (j + 1);
         }
 
-        sp = GUI.BeginScrollView(new Rect(Screen.width / 2 - 100, 30, 200, Screen.height - 50), sp, new Rect(0, 0, 200, (Application.levelCount - 2) * 70));
+        scrollPosition = GUI.BeginScrollView(new Rect(Screen.width / 2 - 100, 30, 200, Screen.height - 50), scrollPosition, new Rect(0, 0, 200, (Application.levelCount - 2) * 70));
 
         for (int i = 1; i < Application.levelCount - 1; i++)
         {

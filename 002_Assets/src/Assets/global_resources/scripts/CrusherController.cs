@@ -18,7 +18,7 @@ public class CrusherController : Controller, ITrap
 
     Vector3 startLocation;
     Vector3[] dirArray = new Vector3[4];
-    float t;
+    float lastCrushTime;
 
     public virtual void Awake() 
     {
@@ -93,9 +93,9 @@ public class CrusherController : Controller, ITrap
                 rb.velocity = Vector3.zero;
                 colliding = true;
             }
-            if (t + timeBetweenCrushes <= Time.timeSinceLevelLoad)
+            if (lastCrushTime + timeBetweenCrushes <= Time.timeSinceLevelLoad)
             {
-                t = Time.timeSinceLevelLoad;
+                lastCrushTime = Time.timeSinceLevelLoad;
                 StartCoroutine(StartCrush());
             }
             if (colliding && !reload) StartCoroutine(Reload());

@@ -30,8 +30,8 @@ public class ViewDeathsFromDB : MonoBehaviour {
 			
 	}
 	
-	public void ParseLocations(string l){
-		string[] locArr = l.Split(new string[]{"<br>"}, System.StringSplitOptions.None);
+	public void ParseLocations(string response){
+		string[] locArr = response.Split(new string[]{"<br>"}, System.StringSplitOptions.None);
 		Array locPoints = new Array();
 		foreach(string loc in locArr){
 			string[] point = loc.Split(new string[]{","}, System.StringSplitOptions.None);
